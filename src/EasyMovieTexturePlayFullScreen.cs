@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no fields or methods, so adding it to an object changes nothing.
+/// </summary>
+public class EasyMovieTexturePlayFullScreen : MonoBehaviour {
+}
