@@ -228,6 +228,9 @@ public class DataManager {
                 media.renditions.Add (file);
             }
             Debug.Log ("media.renditions.Count: " + media.renditions.Count);
+            if (media.destination != null) {
+                media.destination = medias.FirstOrDefault(m => m._id == media.destination._id);
+            }
         }
 
         Debug.Log ("hotspot ");

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Linq;

@@ -300,13 +300,13 @@ public class ElsatorFile {
   }
   /// <summary>
   /// Switches a local file to streaming when it is not bundled: videos are checked in streaming
-  /// assets by safe name, everything else in Resources by hash.
+  /// assets by the short name they are played by, everything else in Resources by hash.
   /// </summary>
   public void ensure_existence(){
     bool can_be_local = true;
     if (!streaming) {
       if (element == "video") {
-        String app_local_video_path = Path.Combine (Core.get_instance ().streaming_assets_path, get_safe_name());
+        String app_local_video_path = Path.Combine (Core.get_instance ().streaming_assets_path, get_short_name());
         if (File.Exists(app_local_video_path) == false) {
           streaming = true;
           can_be_local = false;

@@ -30,9 +30,6 @@ public class ElsatorInput : ElsatorBase3d {
   private HotspotHolder holder;
 
   public ElsatorInput () {
-    // Field initializers run before this constructor, so input_default is still 0 here; a later
-    // assignment of input_default does not change input_value.
-    input_value = input_default;
   }
 
   public override string get_class_name () {
@@ -43,6 +40,7 @@ public class ElsatorInput : ElsatorBase3d {
     if (link_object != null) {
       return;
     }
+    input_value = input_default;
 
     float x = offset_x_ratio / 100f;
     float y = offset_y_ratio / 100f;
@@ -118,8 +116,8 @@ public class ElsatorInput : ElsatorBase3d {
     string debugString = input_default.ToString() + "-" + input_target.ToString() + "-" + input_value.ToString() + "/" + input_count.ToString() + " " + is_true ().ToString();
     holder.label.text = debugString;
     holder.label_shadow.text = debugString;
-    // The icon size is multiplied each call, so it compounds over presses unless icon_size is 100.
-    holder.icon.rectTransform.sizeDelta = holder.icon.rectTransform.sizeDelta * icon_size / 100f;
+    // The icon size is taken from the 80-unit default each call, e.g. icon_size 50 gives 40.
+    holder.icon.rectTransform.sizeDelta = new Vector2 (80f, 80f) * icon_size / 100f;
     Debug.Log ("icons [input_value] : ");
     Debug.Log (icons[input_value]);
     // icons must hold at least input_count entries, or indexing by input_value goes out of range.

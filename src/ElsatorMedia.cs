@@ -423,7 +423,7 @@ public class ElsatorMedia : ElsatorBase {
 		// The 90 subtracted here cancels the 90 added by init_root, so offset_y 0 and an unturned
 		// head give an angle of 0.
 		float root_rotation = cinema.root_object.transform.rotation.eulerAngles.y - 90 + add;
-		float head_rotation = cinema.head_object.transform.rotation.eulerAngles.y;
+		float head_rotation = cinema.cardboard_head.transform.rotation.eulerAngles.y;
 		float target_rotation = Mathf.PI / 180 * (root_rotation - head_rotation);
 
 		if (spatial_method == "blend") {

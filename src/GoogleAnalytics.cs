@@ -22,7 +22,7 @@ public class GoogleAnalytics {
         screenRes = Screen.width+"x"+Screen.height;
         clientID = SystemInfo.deviceUniqueIdentifier;
 		// Core must be available before first use, since the app version comes from it.
-		appVersion = Core.get_instance().app_version();
+		appVersion = Core.get_instance().version_app;
 	}
     public void LogScreen(string page){ 
 		LogScreen(page,propertyID,bundleID,appName,appVersion);

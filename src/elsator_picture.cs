@@ -11,6 +11,6 @@ public class elsator_picture: elsator_base{
 
 	public void on_picture(object data){
 		// Opens the device gallery; this page does nothing else.
-		Intent.OpenGallery ();
+		IntentPlugin.get_instance ().open_gallery ();
 	}
 }

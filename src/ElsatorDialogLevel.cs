@@ -1,0 +1,5 @@
+/// <summary>
+/// A lookup table row type no code reads; Levels/ElsatorDialogLevel is not shipped.
+/// </summary>
+public class ElsatorDialogLevel {
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// A row of Levels/ElsatorTemplateLevel: the scene a branding of this template opens.
+/// </summary>
+public class ElsatorTemplateLevel {
+    public int template_level_id = -1;
+    public string name = string.Empty;
+    public string scene_name = string.Empty;
+}

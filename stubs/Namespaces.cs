@@ -1,0 +1,5 @@
+// Stands in for libraries whose namespaces src imports without using a type from them: RTL Text
+// Mesh Pro, DOTween, ootii Messages. A namespace needs one type to exist; each holds a placeholder.
+namespace RTLTMPro { internal class Placeholder { } }
+namespace DG.Tweening { internal class Placeholder { } }
+namespace com.ootii.Messages { internal class Placeholder { } }

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.NetworkReachability (the type of Application.internetReachability).
+namespace UnityEngine {
+
+public enum NetworkReachability {
+	NotReachable,
+	ReachableViaCarrierDataNetwork,
+	ReachableViaLocalAreaNetwork
+}
+
+}

@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior (DisableTestParallelization = true)]
+
+/// <summary>
+/// One run of the app in this process: its own data folder (and settings when given), the engine
+/// and every static of the program set back to its start, the host started on a scene. The trace
+/// (Debug.Log and the host's lines) goes to log.
+/// </summary>
+public class Run : IDisposable
+{
+	static readonly TextWriter console = Console.Out;
+	public StringWriter log = new StringWriter ();
+	public Host host;
+	public string data;
+
+	public Run (string scene, Action<JsonObject> settings = null)
+	{
+		data = Path.Combine (Path.GetTempPath (), "viewer_test_" + Guid.NewGuid ().ToString ("N"));
+		Environment.SetEnvironmentVariable ("VIEWER_DATA", data);
+		string settings_path = null;
+		if (settings != null) {
+			JsonObject json = JsonNode.Parse (File.ReadAllText (Path.Combine (AppContext.BaseDirectory, "Resources", "Settings.json"))).AsObject ();
+			settings (json);
+			Directory.CreateDirectory (data);
+			settings_path = Path.Combine (data, "settings.json");
+			File.WriteAllText (settings_path, json.ToJsonString ());
+		}
+		Environment.SetEnvironmentVariable ("VIEWER_SETTINGS", settings_path);
+		Console.SetOut (log);
+		Engine.reset ();
+		reset_statics ();
+		Application.opened_urls.Clear ();
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		host = new Host (log);
+		if (scene != null) {
+			host.start (scene);
+		}
+	}
+
+	/// <summary>Runs the commands and returns what they printed.</summary>
+	public string cmd (params string[] lines)
+	{
+		int from = log.GetStringBuilder ().Length;
+		foreach (string line in lines) {
+			host.command (line);
+		}
+		return log.ToString ().Substring (from);
+	}
+
+	public void Dispose ()
+	{
+		Engine.reset ();
+		Console.SetOut (console);
+	}
+
+	static void reset_statics ()
+	{
+		foreach (Type t in typeof (Core).Assembly.GetTypes ().Concat (typeof (Host).Assembly.GetTypes ())) {
+			if (t.ContainsGenericParameters || (t.Namespace ?? "").StartsWith ("UnityEngine")) {
+				continue;
+			}
+			if (t.TypeInitializer != null) {
+				t.TypeInitializer.Invoke (null, null);
+				continue;
+			}
+			foreach (FieldInfo f in t.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+				if (!f.IsLiteral && !f.IsInitOnly) {
+					f.SetValue (null, f.FieldType.IsValueType ? Activator.CreateInstance (f.FieldType) : null);
+				}
+			}
+		}
+	}
+}
