@@ -19,6 +19,12 @@ public class Run : IDisposable
 	public Host host;
 	public string data;
 
+	static Run ()
+	{
+		// the proxy is read once a process: set it before any request
+		Server.url.ToString ();
+	}
+
 	public Run (string scene, Action<JsonObject> settings = null)
 	{
 		data = Path.Combine (Path.GetTempPath (), "viewer_test_" + Guid.NewGuid ().ToString ("N"));
