@@ -342,7 +342,9 @@ public class Host
 				parts.Add (describe (c));
 			}
 		}
-		say (indent + go.name + (parts.Count > 0 ? ": " + string.Join (", ", parts) : ""));
+		// a top-level object the scene turned shows its turn
+		Vector3 turn = go.transform.parent == null ? go.transform.eulerAngles : Vector3.zero;
+		say (indent + go.name + (turn != Vector3.zero ? " turned " + turn : "") + (parts.Count > 0 ? ": " + string.Join (", ", parts) : ""));
 		foreach (Transform child in go.transform) {
 			tree (child.gameObject, indent + "  ");
 		}
@@ -359,7 +361,7 @@ public class Host
 				s += "(" + texture_name (texture) + ")";
 			}
 		} else if (c is Renderer) {
-			Material material = ((Renderer)c).material;
+			Material material = ((Renderer)c).sharedMaterial;
 			if (material != null && material.mainTexture != null) {
 				s += "(" + texture_name (material.mainTexture) + ")";
 			}
