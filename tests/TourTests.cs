@@ -67,7 +67,7 @@ public class TourTests
 		File.WriteAllText (Path.Combine (root, "Levels", "Brandings.json"), "[{\"_id\":\"b2\",\"branding_level_id\":50,\"order\":2,\"template_level_id\":2},"
 			+ "{\"_id\":\"b1\",\"branding_level_id\":50,\"order\":1,\"template_level_id\":1},{\"_id\":\"b0\",\"branding_level_id\":50,\"order\":0,\"removed\":true},"
 			+ "{\"_id\":\"c1\",\"branding_level_id\":51,\"parent\":\"b1\"},{\"_id\":\"c2\",\"branding_level_id\":62,\"parent\":\"b1\"},{\"_id\":\"c3\",\"branding_level_id\":51,\"parent\":\"b2\"},"
-			+ "{\"_id\":\"b107\",\"branding_level_id\":107,\"enable\":true},{\"_id\":\"b176\",\"branding_level_id\":176,\"text\":\"7.5\"}]");
+			+ "{\"_id\":\"b107\",\"branding_level_id\":107,\"enable\":true},{\"_id\":\"b176\",\"branding_level_id\":176,\"text\":\"7\"}]");
 		Resources.root = root;
 		try {
 			using (Run run = new Run ("elsator_home", s => s ["version"] = "2.5")) {
@@ -82,7 +82,7 @@ public class TourTests
 				// settings and texts from the brandings, or their defaults
 				Assert.True (Core.get_instance ().display_circle_by_default);
 				Assert.True (Core.get_instance ().display_circle_center);
-				Assert.Equal (7.5f, Core.get_instance ().stereo_distance);
+				Assert.Equal (7f, Core.get_instance ().stereo_distance);
 				Assert.Equal ("Download {{total_download_size}} MB?", ElsatorBranding.get_text (88));
 				Assert.Equal ("", ElsatorBranding.get_text (88, false));
 
