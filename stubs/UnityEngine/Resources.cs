@@ -86,10 +86,11 @@ public static class Resources {
 	static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 	static readonly string[] extensions = { ".json", ".txt", ".png", ".jpg", ".wav", ".ogg", ".mat", ".prefab" };
 
-	// By path without extension; the extension gives the type. Missing: null.
+	// By path without extension, any case (as Unity); the extension gives the type. Missing: null.
 	public static Object Load(string path) {
 		string dir = Path.Combine(root, Path.GetDirectoryName(path) ?? ""), stem = Path.GetFileName(path);
-		string file = Directory.Exists(dir) ? Directory.GetFiles(dir, stem + ".*").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == stem
+		string file = Directory.Exists(dir) ? Directory.GetFiles(dir, stem + ".*", new EnumerationOptions { MatchCasing = MatchCasing.CaseInsensitive })
+			.FirstOrDefault(f => Path.GetFileNameWithoutExtension(f).Equals(stem, StringComparison.OrdinalIgnoreCase)
 			&& extensions.Contains(Path.GetExtension(f).ToLowerInvariant())) : null;
 		if (file == null) {
 			return null;
