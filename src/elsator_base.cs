@@ -16,6 +16,8 @@ public class elsator_base : MonoBehaviour
 
 	void Awake ()
 	{
+		// The app starts on first use: any scene may be the first one loaded.
+		Core.get_instance ();
 		on_awake ();
 	}
 
