@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -65,21 +68,31 @@ public class Run : IDisposable
 		Console.SetOut (console);
 	}
 
-	static void reset_statics ()
+	// every static of the program as it stood before the first run (lists and dictionaries copied)
+	static readonly List<(FieldInfo field, object value)> statics = snapshot ();
+
+	static List<(FieldInfo, object)> snapshot ()
 	{
+		List<(FieldInfo, object)> fields = new List<(FieldInfo, object)> ();
 		foreach (Type t in typeof (Core).Assembly.GetTypes ().Concat (typeof (Host).Assembly.GetTypes ())) {
 			if (t.ContainsGenericParameters || (t.Namespace ?? "").StartsWith ("UnityEngine")) {
 				continue;
 			}
-			if (t.TypeInitializer != null) {
-				t.TypeInitializer.Invoke (null, null);
-				continue;
-			}
+			RuntimeHelpers.RunClassConstructor (t.TypeHandle);
 			foreach (FieldInfo f in t.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
 				if (!f.IsLiteral && !f.IsInitOnly) {
-					f.SetValue (null, f.FieldType.IsValueType ? Activator.CreateInstance (f.FieldType) : null);
+					fields.Add ((f, f.GetValue (null)));
 				}
 			}
+		}
+		return fields;
+	}
+
+	static void reset_statics ()
+	{
+		foreach ((FieldInfo field, object value) in statics) {
+			bool collection = value is IList || value is IDictionary;
+			field.SetValue (null, collection ? Activator.CreateInstance (value.GetType (), value) : value);
 		}
 	}
 }

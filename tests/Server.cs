@@ -6,13 +6,13 @@ using System.Text;
 using System.Threading;
 
 /// <summary>
-/// The server stand-in (stubs/server) for the whole test run: one process on a fixed port, its
+/// The server stand-in (stubs/server) for the whole test run: one process on a free port, its
 /// root a copy of stubs/server/content, credential user:password; its printed lines go to output.
 /// HTTP_PROXY points at it (set before the first request), so outside URLs land there too.
 /// </summary>
 public static class Server
 {
-	public const int port = 18391;
+	public static readonly int port = free_port ();
 	public static readonly string url = "http://127.0.0.1:" + port;
 	public static string root;
 	public static StringBuilder output = new StringBuilder ();
@@ -49,6 +49,15 @@ public static class Server
 			}
 		}
 		throw new Exception ("server stand-in did not start");
+	}
+
+	static int free_port ()
+	{
+		TcpListener listener = new TcpListener (System.Net.IPAddress.Loopback, 0);
+		listener.Start ();
+		int free = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop ();
+		return free;
 	}
 
 	public static string printed ()
