@@ -28,13 +28,13 @@ public class EasyMovieTextureManager {
 	}
     
     /// <summary>
-    /// target must be non-null: no object is created here, and GetComponent on a null target
-    /// throws. Each call adds another MediaPlayerCtrl, so loading twice onto one object leaves two
-    /// players.
+    /// Without a target a sphere is made for the screen. The screen and its player are recorded
+    /// under path. Each call adds another MediaPlayerCtrl, so loading twice onto one object leaves
+    /// two players.
     /// </summary>
     public GameObject load( string path, bool loop = true, bool autoplay = true, bool reuse = true, GameObject target = null, bool white = false, bool support_rockchip = true ) {
 
-		GameObject new_screen = target; {
+		GameObject new_screen = target != null ? target : GameObject.CreatePrimitive(PrimitiveType.Sphere); {
 			// The screen starts with a plain black or white texture and a matching tint, chosen by
 			// white.
 			Material default_material = Resources.Load("Materials/UnlitTextureMaterial") as Material;
@@ -63,6 +63,8 @@ public class EasyMovieTextureManager {
 		media_player.m_bSupportRockchip = support_rockchip;
 		media_player.m_bLoop = loop;
 		media_player.m_bAutoPlay = autoplay;
+		loaded_movies[path] = new_screen;
+		loaded_movie_players[path] = media_player;
 
         return new_screen;
     }
