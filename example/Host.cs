@@ -249,9 +249,11 @@ public class Host
 	//--------------------------------------------------------------------------------
 	/// <summary>A new object named TYPE carrying that component, its fields set before Awake:
 	/// literals for value fields, GameObjects and components by object name, assets by
-	/// Resources path.</summary>
+	/// Resources path. TYPE+PRIMITIVE (e.g. VideoCopyTexture+Quad) puts it on that primitive.</summary>
 	public Component add (string type_name, List<string> assignments)
 	{
+		string[] shape = type_name.Split ('+');
+		type_name = shape [0];
 		Type type = find_type (type_name);
 		if (type == null) {
 			say ("no component type " + type_name);
@@ -259,7 +261,8 @@ public class Host
 		}
 		Component component = null;
 		Engine.build (() => {
-			GameObject go = new GameObject (type_name);
+			GameObject go = shape.Length > 1 ? GameObject.CreatePrimitive (Enum.Parse<PrimitiveType> (shape [1], true)) : new GameObject ();
+			go.name = type_name;
 			component = go.AddComponent (type);
 			foreach (string a in assignments) {
 				int eq = a.IndexOf ('=');
