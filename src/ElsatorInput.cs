@@ -42,17 +42,10 @@ public class ElsatorInput : ElsatorBase3d {
     }
     input_value = input_default;
 
-    float x = offset_x_ratio / 100f;
-    float y = offset_y_ratio / 100f;
-    // Inputs sit at radius 500, beyond hotspot panels at 400.
-    Vector3 position = CardboardUtils.uv_to_spherical ( 500f, x, y );
-
-    link_object = create_input (position, size, parent);
-
     base.create (parent);
   }
 
-  private GameObject create_input ( Vector3 position, float size, GameObject parent ) {
+  public override GameObject create_link ( Vector3 position, GameObject parent ) {
     Debug.Log ("create_input");
 
     GameObject input_new = FocusButtonUtil.create_focus_button ( position,
