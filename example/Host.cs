@@ -342,7 +342,8 @@ public class Host
 				parts.Add (describe (c));
 			}
 		}
-		say (indent + go.name + (parts.Count > 0 ? ": " + string.Join (", ", parts) : ""));
+		Quaternion q = go.transform.localRotation;
+		say (indent + go.name + (parts.Count > 0 ? ": " + string.Join (", ", parts) : "") + (Mathf.Abs (q.w) < 0.99999f ? " rotation " + format (q.eulerAngles) : ""));
 		foreach (Transform child in go.transform) {
 			tree (child.gameObject, indent + "  ");
 		}

@@ -69,9 +69,10 @@ public class Movie
 
 	private static IEnumerator wait (Task<IEnumerable<ParseObject>> task, int id, Action callback, GameObject poller)
 	{
-		while (!task.IsCompleted) {
+		// A page takes a frame at least, as over the network: the loading object shows meanwhile.
+		do {
 			yield return null;
-		}
+		} while (!task.IsCompleted);
 		GameObject.Destroy (poller);
 		// A fetch overtaken by a newer first page is dropped.
 		if (id != fetch_id) {

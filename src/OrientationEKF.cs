@@ -5,8 +5,9 @@ using System;
 /// The head orientation from the gyroscope and the accelerometer: the rotation rate is integrated
 /// over the time between events, and the tilt is pulled toward the measured gravity (a
 /// complementary filter). orientation turns device coordinates into world ones; the world's z is
-/// up, so gravity is (0, 0, -1) there, and acceleration is read as Unity's Input.acceleration is
-/// (along gravity: a device lying face up reads (0, 0, -1), an upright one (0, -1, 0)).
+/// down, so gravity is (0, 0, 1) there, and acceleration is read as Unity's Input.acceleration is
+/// (along gravity: a device lying face up reads (0, 0, -1), an upright one (0, -1, 0)). The GL
+/// matrix is the other way, world into device, as the tracker's head view needs.
 /// </summary>
 public class OrientationEKF
 {
@@ -14,7 +15,7 @@ public class OrientationEKF
 	/// Seconds over which a tilt error is mostly corrected.
 	/// </summary>
 	private const double tilt_time_constant = 0.5;
-	private static readonly double[] gravity = { 0, 0, -1 };
+	private static readonly double[] gravity = { 0, 0, 1 };
 
 	private Matrix3x3d orientation;
 	private double[] last_gyro;
@@ -86,8 +87,8 @@ public class OrientationEKF
 	}
 
 	/// <summary>
-	/// The orientation turned further at the last rotation rate for seconds, as an OpenGL matrix:
-	/// 16 doubles, column-major (index row + 4 * col).
+	/// The orientation turned further at the last rotation rate for seconds, world into device, as an
+	/// OpenGL matrix: 16 doubles, column-major (index row + 4 * col).
 	/// </summary>
 	public double[] getPredictedGLMatrix (double seconds)
 	{
@@ -95,7 +96,7 @@ public class OrientationEKF
 		double[] gl = new double[16];
 		for (int row = 0; row < 3; row++) {
 			for (int col = 0; col < 3; col++) {
-				gl [row + 4 * col] = p.get (row, col);
+				gl [row + 4 * col] = p.get (col, row);
 			}
 		}
 		gl [15] = 1;

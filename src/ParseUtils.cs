@@ -12,6 +12,11 @@ public class ParseUtils
 
 	private ParseUtils ()
 	{
+	}
+
+	// Core's start asks for this instance too: it is set before init reads Core, so Parse is set up once.
+	private void init ()
+	{
 		Core core = Core.get_instance ();
 		if (!string.IsNullOrEmpty (core.parse_application_id) && !string.IsNullOrEmpty (core.parse_dotnet_key)) {
 			ParseClient.Initialize (core.parse_application_id, core.parse_dotnet_key);
@@ -24,6 +29,7 @@ public class ParseUtils
 	{
 		if (instance == null) {
 			instance = new ParseUtils ();
+			instance.init ();
 		}
 		return instance;
 	}
