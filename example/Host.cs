@@ -345,9 +345,9 @@ public class Host
 				parts.Add (describe (c));
 			}
 		}
-		// a top-level object the scene turned shows its turn
-		Vector3 turn = go.transform.parent == null ? go.transform.eulerAngles : Vector3.zero;
-		say (indent + go.name + (turn != Vector3.zero ? " turned " + turn : "") + (parts.Count > 0 ? ": " + string.Join (", ", parts) : ""));
+		// a turned object shows its turn
+		Quaternion q = go.transform.localRotation;
+		say (indent + go.name + (parts.Count > 0 ? ": " + string.Join (", ", parts) : "") + (Mathf.Abs (q.w) < 0.99999f ? " rotation " + format (q.eulerAngles) : ""));
 		foreach (Transform child in go.transform) {
 			tree (child.gameObject, indent + "  ");
 		}
