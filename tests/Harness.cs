@@ -43,7 +43,8 @@ public class Run : IDisposable
 		reset_statics ();
 		Application.opened_urls.Clear ();
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		host = new Host (log);
+		// Console.Out is log behind a lock: tasks log from other threads (HttpTask continuations)
+		host = new Host (Console.Out);
 		if (scene != null) {
 			host.start (scene);
 		}
@@ -52,11 +53,16 @@ public class Run : IDisposable
 	/// <summary>Runs the commands and returns what they printed.</summary>
 	public string cmd (params string[] lines)
 	{
-		int from = log.GetStringBuilder ().Length;
+		int from;
+		lock (Console.Out) {
+			from = log.GetStringBuilder ().Length;
+		}
 		foreach (string line in lines) {
 			host.command (line);
 		}
-		return log.ToString ().Substring (from);
+		lock (Console.Out) {
+			return log.ToString ().Substring (from);
+		}
 	}
 
 	public void Dispose ()
