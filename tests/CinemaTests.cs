@@ -35,9 +35,9 @@ public class CinemaTests
 			Material left = s [0].GetComponent<Renderer> ().sharedMaterial;
 			Assert.Equal ("f28d249b1474f722", left.mainTexture.name);
 			Assert.Same (left, s [1].GetComponent<Renderer> ().sharedMaterial);
-			// turned by offset_y 30; its 2 hotspots, link and 2 actions under the root
+			// turned by offset_y 30; its 2 hotspots, 2 links and 2 actions under the root
 			Assert.Equal (60f, elsator_cinema.active.root_object.transform.eulerAngles.y, 3);
-			Assert.Equal (5, markers ().Length);
+			Assert.Equal (6, markers ().Length);
 			AudioSource music = GameObject.Find ("music").GetComponent<AudioSource> ();
 			Assert.Equal ("8d5134beae65447f", music.clip.name);
 			Assert.True (music.isPlaying);

@@ -113,10 +113,10 @@ public class TourTests
 			// next wraps within the folder
 			Assert.Same (media ("media_lobby"), media ("media_hall").get_next ());
 			ElsatorFolder.active_folder = d.folders [1];
-			Assert.Equal (new [] { "media_show" }, ids (ElsatorMedia.medias ()));
+			Assert.Equal (new [] { "media_show", "media_stream", "media_stream_video" }, ids (ElsatorMedia.medias ()));
 			// a media with no folder goes with the first folder only
 			media ("media_show").folder = string.Empty;
-			Assert.Empty (ElsatorMedia.medias ());
+			Assert.Equal (new [] { "media_stream", "media_stream_video" }, ids (ElsatorMedia.medias ()));
 			ElsatorFolder.active_folder = d.folders [0];
 			Assert.Equal (new [] { "media_lobby", "media_hall", "media_show" }, ids (ElsatorMedia.medias ()));
 
