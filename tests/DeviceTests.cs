@@ -16,6 +16,17 @@ public class DeviceTests
 	}
 
 	[Fact]
+	public void conversion_reports_and_immersive_mode_reach_the_android_side ()
+	{
+		using (Run run = new Run ("empty")) {
+			GoogleConversionTrackingUtils.report_with_conversion_id ("123456789", "label_x", "1.00", true);
+			Assert.Equal ("123456789 label_x 1.00 True", Assert.Single (com.google.ads.conversiontracking.AdWordsConversionReporter.reports));
+			run.cmd ("add ImmersiveModeInitializer");
+			Assert.Single (ImmersiveMode.activities);
+		}
+	}
+
+	[Fact]
 	public void a_link_press_sends_its_screen_view_with_the_class_name_and_version ()
 	{
 		Server.start ();
