@@ -15,7 +15,6 @@ public static class SceneBuilder
 	{
 		GameObject cam = camera ();
 		switch (name) {
-		case "cinema":
 		case "cinema_1": cinema (name, cam); break;
 		case "elsator_home": controller<elsator_home> (name); break;
 		case "elsator_splash_movie": splash_movie (name); break;

@@ -39,6 +39,17 @@ public class FocusButtonBehaviour : MonoBehaviour {
 		manager.focuses.Add (focus);
 	}
 
+	/// <summary>
+	/// Shown again, the button starts afresh: idle and empty, so a pressed button can be pressed again.
+	/// </summary>
+	void OnEnable () {
+		if (focus != null) {
+			state = new FocusStateIdle ();
+			focus.reset_filling ();
+			focus.set_active (false);
+		}
+	}
+
 	void Update () {
 		FocusState next = state.execute (focus);
 		bool pressed = next is FocusStatePressed && !(state is FocusStatePressed);

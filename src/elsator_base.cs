@@ -131,7 +131,8 @@ public class elsator_base : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stops the kept 2D "music" object (ElsatorMedia.init_music_2d).
+	/// Stops the kept 2D "music" object (ElsatorMedia.init_music_2d) and lets go of its clip, so the
+	/// next start assigns and plays it again.
 	/// </summary>
 	public void stop_music ()
 	{
@@ -139,6 +140,7 @@ public class elsator_base : MonoBehaviour
 		if (music != null) {
 			foreach (AudioSource source in music.GetComponents<AudioSource> ()) {
 				source.Stop ();
+				source.clip = null;
 			}
 		}
 	}

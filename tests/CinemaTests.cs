@@ -42,10 +42,13 @@ public class CinemaTests
 			Assert.Equal ("8d5134beae65447f", music.clip.name);
 			Assert.True (music.isPlaying);
 
-			// home again stops the kept music and forgets what was chosen
-			run.cmd ("scene elsator_home");
+			// home again stops the kept music and forgets what was chosen; a second start plays it again
+			run.cmd ("press on_home", "frames 2");
+			Assert.Equal ("elsator_home", Application.loadedLevelName);
 			Assert.False (music.isPlaying);
 			Assert.Equal (0, Core.get_instance ().active_elsator_scene_level_id);
+			run.cmd ("press on_start_vr", "frames 8");
+			Assert.True (music.isPlaying);
 		}
 	}
 

@@ -69,13 +69,26 @@ public class DownloadTests
 	}
 
 	[Fact]
-	public void the_streaming_link_asks_downloads_and_opens_its_media_from_the_cache ()
+	public void the_streaming_link_asks_again_after_no_then_downloads_and_opens_its_media_from_the_cache ()
 	{
 		using (Run run = tour ()) {
+			// No gives back a link that can be gazed at again, and a dialog whose No works again
+			for (int i = 0; i < 2; i++) {
+				run.cmd ("look 37.5 35", "wait 0.4");
+				Assert.True (find ("StickDialog(Clone)").activeSelf);
+				Assert.False (link ("Stream").activeSelf);
+				gaze ("ButtonNo");
+				run.cmd ("wait 0.4");
+				Assert.False (find ("StickDialog(Clone)").activeSelf);
+				Assert.True (link ("Stream").activeSelf);
+			}
+			Assert.Equal ("media_lobby", ElsatorMedia.active_media._id);
+			Assert.False (CacheFileManager.get_instance ().allow_career_network);
+			Assert.False (Directory.Exists (Path.Combine (run.data, "cache")));
+
 			run.cmd ("look 37.5 35", "wait 0.4");
 			GameObject dialog = find ("StickDialog(Clone)");
 			Assert.True (dialog.activeSelf);
-			Assert.False (link ("Stream").activeSelf);
 			Assert.Equal ("This needs 4.0 MB. Download?", dialog.transform.Find ("Text").GetComponent<Text> ().text);
 
 			Text progress = find ("StickDownload(Clone)").transform.Find ("Text").GetComponent<Text> ();
@@ -98,21 +111,6 @@ public class DownloadTests
 			var player = find ("sphere(Clone)").GetComponent<RenderHeads.Media.AVProVideo.MediaPlayer> ();
 			Assert.Equal (CacheFileManager.get_instance ().get_cache_file (Server.url + mp4).path, player.resolved_path);
 			Assert.True (player.is_playing);
-		}
-	}
-
-	[Fact]
-	public void no_in_the_dialog_shows_the_link_again_and_fetches_nothing ()
-	{
-		using (Run run = tour ()) {
-			run.cmd ("look 37.5 35", "wait 0.4");
-			gaze ("ButtonNo");
-			run.cmd ("wait 0.4");
-			Assert.False (find ("StickDialog(Clone)").activeSelf);
-			Assert.True (link ("Stream").activeSelf);
-			Assert.Equal ("media_lobby", ElsatorMedia.active_media._id);
-			Assert.False (CacheFileManager.get_instance ().allow_career_network);
-			Assert.False (Directory.Exists (Path.Combine (run.data, "cache")));
 		}
 	}
 

@@ -100,6 +100,8 @@ public class ParseTests
 			Assert.Equal (core.s3_url + "/" + core.s3_bucket + "/movies/seven.mp4", core.active_movie_path);
 			Assert.Equal (VRUtils.VRType.TopBottom, core.active_player_mode);
 			Assert.True (core.active_shared_movie);
+			// the movie player scene is not the tour's cinema: no tour media shows
+			Assert.Null (GameObject.Find ("root_object"));
 		}
 	}
 

@@ -48,7 +48,7 @@ public class IntentPlugin {
 		foreach (string t in new[] { "1", "0" }) {
 			try {
 				var info = new ProcessStartInfo("ffmpeg") { RedirectStandardOutput = true, RedirectStandardError = true };
-				foreach (string a in new[] { "-v", "error", "-y", "-ss", t, "-i", video_path, "-frames:v", "1", save_path }) info.ArgumentList.Add(a);
+				foreach (string a in new[] { "-nostdin", "-v", "error", "-y", "-ss", t, "-i", video_path, "-frames:v", "1", save_path }) info.ArgumentList.Add(a);
 				using (Process p = Process.Start(info)) {
 					p.StandardError.ReadToEnd();
 					p.WaitForExit();

@@ -1,6 +1,7 @@
 // Stands in for EasyMovieTexture's MediaPlayerCtrl. No decoding: the file opens in Start (or Load),
-// is READY (PLAYING with m_bAutoPlay) a frame later, or ERROR when missing; a clock runs while
-// playing; the duration comes from ffprobe; the host's video-end (host_video_end) ends the video.
+// is READY (PLAYING with m_bAutoPlay) a frame later, or ERROR when missing or no video to ffprobe;
+// a clock runs while playing; the duration comes from ffprobe; the host's video-end (host_video_end)
+// ends the video.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -40,8 +41,9 @@ public class MediaPlayerCtrl : MonoBehaviour {
 		resolved_path = strFileName.Contains("://") || Path.IsPathRooted(strFileName) ? strFileName
 			: Path.Combine(Application.streamingAssetsPath, strFileName);
 		string local = resolved_path.StartsWith("file://") ? resolved_path.Substring(7) : resolved_path;
-		exists = local.StartsWith("http://") || local.StartsWith("https://") || File.Exists(local);
-		duration_ms = File.Exists(local) ? probe_duration_ms(local) : 0;
+		duration_ms = File.Exists(local) ? probe_duration_ms(local) : -1;
+		exists = local.StartsWith("http://") || local.StartsWith("https://") || duration_ms >= 0;
+		duration_ms = Math.Max(0, duration_ms);
 		m_CurrentState = MEDIAPLAYER_STATE.NOT_READY;
 		play_requested = m_bAutoPlay;
 		clock_ms = 0;
@@ -57,18 +59,20 @@ public class MediaPlayerCtrl : MonoBehaviour {
 		if (exists && play_requested) Play();
 	}
 
+	// The duration, or -1 when ffprobe finds no video stream in the file.
 	static int probe_duration_ms(string file) {
 		try {
-			var info = new ProcessStartInfo("ffprobe") { RedirectStandardOutput = true, RedirectStandardError = true };
-			foreach (string a in new[] { "-v", "error", "-show_entries", "format=duration", "-of", "csv=p=0", file }) info.ArgumentList.Add(a);
+			var info = new ProcessStartInfo("ffprobe") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+			foreach (string a in new[] { "-v", "error", "-select_streams", "v:0", "-show_entries", "stream=codec_type:format=duration", "-of", "csv=p=0", file }) info.ArgumentList.Add(a);
 			using (Process p = Process.Start(info)) {
-				string text = p.StandardOutput.ReadToEnd();
+				string[] lines = p.StandardOutput.ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
 				p.WaitForExit();
 				double seconds;
-				return double.TryParse(text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) ? (int)(seconds * 1000) : 0;
+				if (Array.IndexOf(lines, "video") < 0) return -1;
+				return double.TryParse(lines[lines.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) ? (int)(seconds * 1000) : 0;
 			}
 		} catch (Exception) {
-			return 0;
+			return -1;
 		}
 	}
 
