@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -254,7 +253,7 @@ public class Host
 	{
 		string[] shape = type_name.Split ('+');
 		type_name = shape [0];
-		Type type = find_type (type_name);
+		Type type = Resources.component_type (type_name);
 		if (type == null) {
 			say ("no component type " + type_name);
 			return null;
@@ -270,13 +269,7 @@ public class Host
 					say ("not field=value: " + a);
 					continue;
 				}
-				string field = a.Substring (0, eq);
-				Type field_type = member_type (type, field);
-				if (field_type == null) {
-					say ("no field " + type_name + "." + field);
-					continue;
-				}
-				SceneBuilder.set_member (component, field, convert (a.Substring (eq + 1), field_type));
+				Resources.assign (component, a.Substring (0, eq), a.Substring (eq + 1), go, null);
 			}
 		});
 		say ("added " + type_name);
@@ -440,69 +433,5 @@ public class Host
 			result.Add (token.ToString ());
 		}
 		return result;
-	}
-
-	static Type find_type (string name)
-	{
-		IEnumerable<Assembly> assemblies = new [] { typeof(elsator_base).Assembly, typeof(Host).Assembly }
-			.Concat (AppDomain.CurrentDomain.GetAssemblies ()).Distinct ();
-		foreach (Assembly a in assemblies) {
-			Type[] types;
-			try {
-				types = a.GetTypes ();
-			} catch (ReflectionTypeLoadException e) {
-				types = e.Types.Where (t => t != null).ToArray ();
-			}
-			foreach (Type t in types) {
-				if ((t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom (t) && !t.IsAbstract) {
-					return t;
-				}
-			}
-		}
-		return null;
-	}
-
-	static Type member_type (Type type, string name)
-	{
-		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		for (Type t = type; t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField (name, flags);
-			if (f != null) {
-				return f.FieldType;
-			}
-			PropertyInfo p = t.GetProperty (name, flags);
-			if (p != null && p.CanWrite) {
-				return p.PropertyType;
-			}
-		}
-		return null;
-	}
-
-	static object convert (string value, Type type)
-	{
-		if (type == typeof(string)) {
-			return value;
-		}
-		if (type == typeof(GameObject)) {
-			return GameObject.Find (value);
-		}
-		if (typeof(Component).IsAssignableFrom (type)) {
-			GameObject go = GameObject.Find (value);
-			return go == null ? null : go.GetComponent (type);
-		}
-		if (typeof(UnityEngine.Object).IsAssignableFrom (type)) {
-			UnityEngine.Object asset = Resources.Load (value);
-			return asset != null && type.IsInstanceOfType (asset) ? asset : null;
-		}
-		if (type.IsEnum) {
-			return Enum.Parse (type, value, true);
-		}
-		if (type == typeof(Vector3)) {
-			return vector (value.Split (','));
-		}
-		if (type == typeof(bool)) {
-			return bool.Parse (value);
-		}
-		return Convert.ChangeType (value, type, CultureInfo.InvariantCulture);
 	}
 }

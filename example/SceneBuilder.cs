@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -46,7 +45,6 @@ public static class SceneBuilder
 		c.roll_object = roll;
 		c.head_component = head;
 		c.qrcode_object = qrcode;
-		set_member (c, "cardboard_head", cam);
 	}
 
 	static void splash_movie (string name)
@@ -77,8 +75,8 @@ public static class SceneBuilder
 		text ("fov_text");
 		foreach (string button in new [] { "on_head_track_rich", "on_head_track_rich_rollkiller", "on_head_track_simple", "on_head_track_nothing" }) {
 			GameObject go = control (button);
-			Image image = go.AddComponent<Image> ();
-			go.AddComponent<Button> ().image = image;
+			go.AddComponent<Image> ();
+			go.AddComponent<Button> ();
 		}
 		control ("on_distotion_correction").AddComponent<Toggle> ();
 		control ("on_sticky_screen").AddComponent<Toggle> ();
@@ -89,7 +87,8 @@ public static class SceneBuilder
 	{
 		make ("loading");
 		GameObject send = control ("on_feedback_send");
-		send.AddComponent<Button> ().image = send.AddComponent<Image> ();
+		send.AddComponent<Image> ();
+		send.AddComponent<Button> ();
 		text ("feedback_text");
 		controller<elsator_feedback> (name);
 	}
@@ -145,25 +144,5 @@ public static class SceneBuilder
 		GameObject go = make (name);
 		go.AddComponent<SceneControl> ();
 		return go;
-	}
-
-	/// <summary>Sets a field or writable property of any visibility, declared on the type or a base;
-	/// does nothing when there is none (an inspector value the stand-in derives by itself).</summary>
-	public static bool set_member (object target, string name, object value)
-	{
-		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		for (Type t = target.GetType (); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField (name, flags);
-			if (f != null) {
-				f.SetValue (target, value);
-				return true;
-			}
-			PropertyInfo p = t.GetProperty (name, flags);
-			if (p != null && p.CanWrite) {
-				p.SetValue (target, value);
-				return true;
-			}
-		}
-		return false;
 	}
 }

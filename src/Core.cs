@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text.Json;
 
 /// <summary>
 /// The app's shared state. The first get_instance starts the app: the settings (public fields of
@@ -71,9 +70,8 @@ public class Core {
 
 	public static Core get_instance () {
 		if (instance == null) {
-			string settings = read_settings ();
-			instance = simple_json.JsonFill.create<Core> (settings) ?? new Core ();
-			instance.start (settings);
+			instance = simple_json.JsonFill.create<Core> (read_settings ()) ?? new Core ();
+			instance.start ();
 		}
 		return instance;
 	}
@@ -87,15 +85,7 @@ public class Core {
 		return asset == null ? null : asset.text;
 	}
 
-	private void start (string settings) {
-		if (!string.IsNullOrEmpty (settings)) {
-			using (JsonDocument document = JsonDocument.Parse (settings)) {
-				JsonElement version;
-				if (document.RootElement.TryGetProperty ("version", out version)) {
-					version_app = version.GetString ();
-				}
-			}
-		}
+	private void start () {
 		if (external_storage_path == string.Empty) {
 			external_storage_path = Path.Combine (Application.persistentDataPath, "external");
 		}

@@ -4,7 +4,6 @@
 /// </summary>
 public class ElsatorBrandingLevel {
     public int branding_level_id = -1;
-    public string name = string.Empty;
     public string placeholder = string.Empty;
     public bool packaged = false;
 }

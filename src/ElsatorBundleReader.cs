@@ -6,9 +6,6 @@ using UnityEngine;
 public class ElsatorBundleReader
 {
     public string _id = string.Empty;
-    public string version_timestamp = string.Empty;
-    public string version_viewer = string.Empty;
-    public string version_app = string.Empty;
 
     public ElsatorBundleReaderData data;
 }

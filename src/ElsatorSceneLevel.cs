@@ -7,7 +7,6 @@ using System.Linq;
 /// </summary>
 public class ElsatorSceneLevel {
 	public int scene_level_id;
-	public string name = string.Empty;
 	public string prefab = string.Empty;
 
 	private GameObject level_object;

@@ -3,6 +3,5 @@
 /// </summary>
 public class ElsatorTemplateLevel {
     public int template_level_id = -1;
-    public string name = string.Empty;
     public string scene_name = string.Empty;
 }

@@ -21,10 +21,6 @@ public class HotspotRawimageBehaviour : MonoBehaviour {
 		}
 	}
 
-	public void clear () {
-		hotspot = null;
-	}
-
 	void Update () {
 		RawImage raw_image = GetComponent<RawImage> ();
 		float visibility = Core.get_instance ().active_hotspot_rawimages.Contains (this) ? Core.get_instance ().hotspot_visiblity : 1f;

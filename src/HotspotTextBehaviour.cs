@@ -25,10 +25,6 @@ public class HotspotTextBehaviour : MonoBehaviour {
 		}
 	}
 
-	public void clear () {
-		hotspot = null;
-	}
-
 	void Update () {
 		Text text = GetComponent<Text> ();
 		float visibility = Core.get_instance ().active_hotspot_texts.Contains (this) ? Core.get_instance ().hotspot_visiblity : 1f;

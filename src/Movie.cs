@@ -18,7 +18,6 @@ public class Movie
 
 	private static int page_size = 10;
 	private static bool at_end = false;
-	private static int fetch_id = 0;
 
 	public string object_id;
 	public string title;
@@ -59,25 +58,20 @@ public class Movie
 			return;
 		}
 		in_communication = true;
-		int id = ++fetch_id;
 		Debug.Log ("Movie: fetching from " + instances.Count);
 		Task<IEnumerable<ParseObject>> task = ParseObject.GetQuery ("Movie").OrderByDescending ("createdAt")
 			.Skip (instances.Count).Limit (page_size).FindAsync ();
 		GameObject poller = new GameObject ("Movie.get_movies");
-		poller.AddComponent<FetchPoller> ().StartCoroutine (wait (task, id, callback, poller));
+		poller.AddComponent<FetchPoller> ().StartCoroutine (wait (task, callback, poller));
 	}
 
-	private static IEnumerator wait (Task<IEnumerable<ParseObject>> task, int id, Action callback, GameObject poller)
+	private static IEnumerator wait (Task<IEnumerable<ParseObject>> task, Action callback, GameObject poller)
 	{
 		// A page takes a frame at least, as over the network: the loading object shows meanwhile.
 		do {
 			yield return null;
 		} while (!task.IsCompleted);
 		GameObject.Destroy (poller);
-		// A fetch overtaken by a newer first page is dropped.
-		if (id != fetch_id) {
-			yield break;
-		}
 		in_communication = false;
 		if (task.IsFaulted || task.IsCanceled) {
 			Debug.Log ("Movie: fetch failed: " + task.Exception);

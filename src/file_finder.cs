@@ -65,14 +65,8 @@ public class file_finder
 		if (move) {
 			current_path = path;
 		}
-		try {
-			files = Directory.GetFiles (path).Where (is_match).OrderBy (f => f, StringComparer.OrdinalIgnoreCase).ToList ();
-			directories = Directory.GetDirectories (path).OrderBy (d => d, StringComparer.OrdinalIgnoreCase).ToList ();
-		} catch (Exception e) {
-			Debug.Log ("file_finder: cannot list " + path + ": " + e.Message);
-			files = new List<string> ();
-			directories = new List<string> ();
-		}
+		files = Directory.GetFiles (path).Where (is_match).OrderBy (f => f, StringComparer.OrdinalIgnoreCase).ToList ();
+		directories = Directory.GetDirectories (path).OrderBy (d => d, StringComparer.OrdinalIgnoreCase).ToList ();
 		Debug.Log ("file_finder: " + path + " " + files.Count + " files, " + directories.Count + " directories");
 	}
 

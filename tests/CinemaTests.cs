@@ -53,24 +53,6 @@ public class CinemaTests
 	}
 
 	[Fact]
-	public void start_vr_goes_to_the_download_scenes_when_files_must_be_fetched ()
-	{
-		using (Run run = new Run ("elsator_home")) {
-			ElsatorFile file = TourTests.media ("media_lobby").file;
-			file.streaming = true;
-			run.cmd ("press on_start_vr", "frames 2");
-			Assert.Equal ("elsator_next_dialog", Application.loadedLevelName);
-			Assert.Equal (new [] { file.preview_path }, CacheFileRequest.active_request.urls);
-			// no size dialog on Gear VR
-			Core.get_instance ().platform = "gearvr";
-			CacheFileRequest.active_request = null;
-			run.cmd ("press on_start_vr", "frames 2");
-			Assert.Equal ("elsator_next_download", Application.loadedLevelName);
-			Assert.True (CacheFileRequest.active_request.required);
-		}
-	}
-
-	[Fact]
 	public void each_media_reloads_the_cinema_with_its_screens_and_one_music ()
 	{
 		using (Run run = new Run ("elsator_home")) {

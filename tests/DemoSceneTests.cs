@@ -9,13 +9,6 @@ public class DemoSceneTests
 {
 	static readonly string[] preloads = { "Helicopter.mp4", "MerlinIntro.mp4", "Home.mp4" };
 
-	static string video (string path, int seconds = 1)
-	{
-		Directory.CreateDirectory (Path.GetDirectoryName (path));
-		Process.Start (new ProcessStartInfo ("ffmpeg", "-nostdin -v error -y -f lavfi -i color=s=64x36:d=" + seconds + " -pix_fmt yuv420p " + path)).WaitForExit ();
-		return path;
-	}
-
 	static MediaPlayerCtrl player (string name)
 	{
 		return GameObject.Find (name)?.GetComponent<MediaPlayerCtrl> ();
@@ -26,7 +19,7 @@ public class DemoSceneTests
 	{
 		try {
 			for (int i = 0; i < made; i++) {
-				video (Path.Combine (Application.streamingAssetsPath, preloads [i]));
+				Run.video (Path.Combine (Application.streamingAssetsPath, preloads [i]));
 			}
 			using (Run run = new Run ("empty")) {
 				run.cmd ("add EasyMovieTextureLoad", "frames 1");
@@ -67,7 +60,7 @@ public class DemoSceneTests
 	public void play_scene_shows_its_player_then_loads_the_next_level ()
 	{
 		using (Run run = new Run ("empty")) {
-			string path = video (Path.Combine (run.data, "a.mp4"));
+			string path = Run.video (Path.Combine (run.data, "a.mp4"));
 			run.cmd ("add EasyMovieTexturePlay path=" + path + " next_level=elsator_home", "frames 3");
 			Assert.Equal (new [] { path, path + " : True -> PLAYING " }, GUI.last_texts);
 			run.cmd ("frames 200");
@@ -79,7 +72,7 @@ public class DemoSceneTests
 	public void control_scene_foward_moves_the_position_by_a_tenth_of_the_duration ()
 	{
 		using (Run run = new Run ("empty")) {
-			run.cmd ("add EasyMovieTextureControl path=" + video (Path.Combine (run.data, "a.mp4"), 2), "frames 3", "click Pause/Play", "frames 2");
+			run.cmd ("add EasyMovieTextureControl path=" + Run.video (Path.Combine (run.data, "a.mp4"), "-f lavfi -i color=s=64x36:d=2"), "frames 3", "click Pause/Play", "frames 2");
 			MediaPlayerCtrl control = player ("Quad");
 			Assert.Equal (MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, control.m_CurrentState);
 			Assert.Equal (2000, control.GetDuration ());
@@ -95,7 +88,7 @@ public class DemoSceneTests
 	public void finder_opens_a_folder_plays_a_file_on_a_quad_and_finish_removes_it ()
 	{
 		using (Run run = new Run ("empty")) {
-			string path = video (Path.Combine (run.data, "external", "movies", "a.mp4"));
+			string path = Run.video (Path.Combine (run.data, "external", "movies", "a.mp4"));
 			run.cmd ("add EasyMovieTextureFinder", "frames 2", "click movies", "frames 2");
 			Assert.Equal (new [] { "finish", "..", "a.mp4" }, GUI.last_texts);
 			run.cmd ("click a.mp4", "frames 3");
@@ -110,7 +103,7 @@ public class DemoSceneTests
 	public void video_copy_texture_shows_its_playing_source ()
 	{
 		using (Run run = new Run ("empty")) {
-			run.cmd ("add EasyMovieTextureControl path=" + video (Path.Combine (run.data, "a.mp4")), "frames 1", "add VideoCopyTexture+Quad m_srcVideo=Quad", "frames 3");
+			run.cmd ("add EasyMovieTextureControl path=" + Run.video (Path.Combine (run.data, "a.mp4")), "frames 1", "add VideoCopyTexture+Quad m_srcVideo=Quad", "frames 3");
 			Assert.Same (player ("Quad").GetVideoTexture (), GameObject.Find ("VideoCopyTexture").GetComponent<Renderer> ().material.mainTexture);
 		}
 	}
@@ -132,7 +125,7 @@ public class DemoSceneTests
 	{
 		Server.start ();
 		using (Run run = new Run ("empty", s => s ["s3_url"] = Server.url)) {
-			video (Path.Combine (run.data, "external", "a.mp4"));
+			Run.video (Path.Combine (run.data, "external", "a.mp4"));
 			run.cmd ("add IntentPluginTestVideoThumbnail+Quad name=onPostExecute", "frames 2", "click a.mp4");
 			string stored = Path.Combine (Server.root, "viewer", DateUtils.to_safe_date_string (DateTime.UtcNow), SystemInfo.deviceUniqueIdentifier, "a.mp4");
 			for (Stopwatch watch = Stopwatch.StartNew (); !run.log.ToString ().Contains ("/a.mp4 done") && watch.Elapsed.TotalSeconds < 30;) {

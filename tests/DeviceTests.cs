@@ -30,7 +30,7 @@ public class DeviceTests
 	public void a_link_press_sends_its_screen_view_with_the_class_name_and_version ()
 	{
 		Server.start ();
-		using (Run run = new Run ("elsator_home", s => s ["version"] = "7.7.7-device")) {
+		using (Run run = new Run ("elsator_home", s => s ["version_app"] = "7.7.7-device")) {
 			// gazing at the lobby's link until it fills presses it
 			run.cmd ("press on_start_vr", "frames 3", "look 25 50", "wait 2.3");
 			string hit = "analytics: page=link tid=UA-00000000-0 version=7.7.7-device";

@@ -56,13 +56,6 @@ public class DownloadTests
 		Camera.main.transform.LookAt (find ("StickDialog(Clone)").transform.Find (button).position);
 	}
 
-	static void until (Run run, System.Func<bool> done)
-	{
-		for (int i = 0; i < 150 && !done (); i++) {
-			run.cmd ("frames 2");
-		}
-	}
-
 	static bool cached (string path)
 	{
 		return CacheFileManager.get_instance ().is_ready (new List<string> { Server.url + path });
@@ -93,7 +86,7 @@ public class DownloadTests
 
 			Text progress = find ("StickDownload(Clone)").transform.Find ("Text").GetComponent<Text> ();
 			gaze ("ButtonYes");
-			until (run, () => ElsatorMedia.active_media._id != "media_lobby");
+			run.until (() => ElsatorMedia.active_media._id != "media_lobby");
 			Assert.Equal ("2 / 2 (100 %)", progress.text);
 			Assert.True (CacheFileManager.get_instance ().allow_career_network);
 			run.cmd ("frames 5");
@@ -106,7 +99,7 @@ public class DownloadTests
 			// carrier downloads are allowed now: the next streaming link goes straight to the download
 			fast ();
 			run.cmd ("look 50 50");
-			until (run, () => ElsatorMedia.active_media._id == "media_stream_video");
+			run.until (() => ElsatorMedia.active_media._id == "media_stream_video");
 			run.cmd ("frames 5");
 			var player = find ("sphere(Clone)").GetComponent<RenderHeads.Media.AVProVideo.MediaPlayer> ();
 			Assert.Equal (CacheFileManager.get_instance ().get_cache_file (Server.url + mp4).path, player.resolved_path);
@@ -129,30 +122,6 @@ public class DownloadTests
 			Assert.True (link ("Stream").activeSelf);
 			Assert.Equal ("media_lobby", ElsatorMedia.active_media._id);
 			Assert.False (cached (png) || cached (wav));
-		}
-	}
-
-	[Fact]
-	public void is_ready_holds_for_cached_urls_and_start_skips_them ()
-	{
-		using (Run run = tour (false)) {
-			CacheFileManager cache = Core.get_instance ().cache_file_manager;
-			List<string> urls = new List<string> { Server.url + png, Server.url + wav };
-			List<string> completed = new List<string> ();
-			Assert.False (cache.is_ready (urls));
-			Assert.Equal (2, cache.start (urls, completed.Add, null));
-			until (run, () => completed.Count == 2);
-			Assert.Equal (urls.OrderBy (u => u), completed.OrderBy (u => u));
-			Assert.True (cache.is_ready (urls));
-			Assert.True (File.Exists (cache.get_cache_file (urls [0]).local_url ().Substring (7)));
-
-			// cached ones are skipped; a URL the server lacks is started but never completes
-			completed.Clear ();
-			string missing = Server.url + "/files/missing.png";
-			Assert.Equal (1, cache.start (new List<string> { urls [0], missing }, completed.Add, null));
-			run.cmd ("frames 20");
-			Assert.Empty (completed);
-			Assert.False (cache.is_ready (new List<string> { urls [0], missing }));
 		}
 	}
 

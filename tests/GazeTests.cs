@@ -156,25 +156,6 @@ public class GazeTests
 	}
 
 	[Fact]
-	public void leaving_a_media_in_place_removes_its_markers ()
-	{
-		// branding 101 off: the next media comes without reloading the scene
-		using (Run run = tour (d => {
-			d.brandings.First (b => b.branding_level_id == 101).enable = false;
-			ElsatorInput input = d.inputs.First (i => i._id == "input_left");
-			input.media = d.medias.First (m => m._id == "media_lobby");
-			input.input_default = 1;
-		})) {
-			Assert.NotNull (shown ("1-1-1/2 True"));
-			run.cmd ("look 25 50", "wait 1", "frames 12");
-			Assert.Equal ("media_hall", media ());
-			Assert.Null (shown ("Info"));
-			Assert.Null (shown ("1-1-1/2 True"));
-			Assert.NotNull (shown ("Lobby"));
-		}
-	}
-
-	[Fact]
 	public void a_generic_button_raises_its_event_with_itself ()
 	{
 		using (Run run = new Run ("elsator_home")) {

@@ -68,6 +68,23 @@ public class Run : IDisposable
 		}
 	}
 
+	/// <summary>Frames, 300 at most (about 5 s), until done.</summary>
+	public void until (Func<bool> done)
+	{
+		for (int i = 0; i < 150 && !done (); i++) {
+			cmd ("frames 2");
+		}
+	}
+
+	/// <summary>A tiny video that ffmpeg makes from input (a second of colour by default) at path.</summary>
+	public static string video (string path, string input = "-f lavfi -i color=s=64x36:d=1")
+	{
+		Directory.CreateDirectory (Path.GetDirectoryName (path));
+		System.Diagnostics.Process.Start ("ffmpeg", "-nostdin -v error -y " + input + " -pix_fmt yuv420p " + path).WaitForExit ();
+		Xunit.Assert.True (File.Exists (path), "ffmpeg made no " + path);
+		return path;
+	}
+
 	public void Dispose ()
 	{
 		Engine.reset ();

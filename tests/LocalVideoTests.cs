@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -21,20 +20,11 @@ public class LocalVideoTests
 			}
 			string sub = Path.Combine (run.data, "external", "sub");
 			Directory.CreateDirectory (sub);
-			ffmpeg ("-f lavfi -i testsrc=size=64x32:duration=1:rate=5", Path.Combine (sub, "tour_360.mp4"));
-			ffmpeg ("-f lavfi -i color=red:size=64x16:duration=1:rate=5 -f lavfi -i color=blue:size=64x16:duration=1:rate=5 -filter_complex vstack", Path.Combine (sub, "side_by_side.mp4"));
+			Run.video (Path.Combine (sub, "tour_360.mp4"), "-f lavfi -i testsrc=size=64x32:duration=1:rate=5");
+			Run.video (Path.Combine (sub, "side_by_side.mp4"), "-f lavfi -i color=red:size=64x16:duration=1:rate=5 -f lavfi -i color=blue:size=64x16:duration=1:rate=5 -filter_complex vstack");
 			File.WriteAllText (Path.Combine (sub, "notes.txt"), "");
 			return run;
 		}
-	}
-
-	static void ffmpeg (string input, string path)
-	{
-		using (Process p = Process.Start (new ProcessStartInfo ("ffmpeg", "-v error -y " + input + " -pix_fmt yuv420p " + path) { RedirectStandardError = true })) {
-			p.StandardError.ReadToEnd ();
-			p.WaitForExit ();
-		}
-		Assert.True (File.Exists (path), "ffmpeg made no " + path);
 	}
 
 	/// <summary>A new start of the app with the PlayerPrefs an earlier run stored.</summary>

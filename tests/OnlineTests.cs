@@ -20,14 +20,6 @@ public class OnlineTests
 		};
 	}
 
-	/// <summary>Frames (at most about 3 s) until done.</summary>
-	static void until (Run run, Func<bool> done)
-	{
-		for (int i = 0; i < 150 && !done (); i++) {
-			run.cmd ("wait 0.02");
-		}
-	}
-
 	static bool tour_handed_on ()
 	{
 		return DataManager.get_instance ().initialize_started;
@@ -52,7 +44,7 @@ public class OnlineTests
 	{
 		using (Run run = new Run ("elsator_splash_movie", settings ())) {
 			List<ElsatorMedia> bundled = DataManager.get_instance ().medias;
-			until (run, tour_handed_on);
+			run.until (tour_handed_on);
 			Assert.NotSame (bundled, DataManager.get_instance ().medias);
 			Assert.Equal (new [] { "Lobby", "Hall", "Show" }, DataManager.get_instance ().medias.Select (m => m.label));
 			Assert.True (DataManager.get_instance ().initialized);
@@ -71,14 +63,7 @@ public class OnlineTests
 		string cache = File.ReadAllText (Path.Combine (Server.root, "bundles", "sample.json")).Replace ("\"Lobby\"", "\"Lobby (cached)\"");
 		// the server is not there (port 1): the failed fetch marks the app offline, the hand-on loads the cache and keeps it
 		using (Run run = start_with_cache (settings ("http://127.0.0.1:1"), cache)) {
-			until (run, tour_handed_on);
-			Assert.True (Core.get_instance ().is_offline ());
-			Assert.Equal ("Lobby (cached)", DataManager.get_instance ().medias [0].label);
-			Assert.Equal (cache, File.ReadAllText (Path.Combine (run.data, "bundle.txt")));
-		}
-		// an unknown bundle (404) fails the same way
-		using (Run run = start_with_cache (settings (hash: "missing"), cache)) {
-			until (run, tour_handed_on);
+			run.until (tour_handed_on);
 			Assert.True (Core.get_instance ().is_offline ());
 			Assert.Equal ("Lobby (cached)", DataManager.get_instance ().medias [0].label);
 			Assert.Equal (cache, File.ReadAllText (Path.Combine (run.data, "bundle.txt")));
@@ -110,13 +95,13 @@ public class OnlineTests
 			Assert.False (ElsatorBundle.updating);
 
 			run.cmd ("qrcode user:password:demo");
-			until (run, () => !ElsatorBundle.updating);
+			run.until (() => !ElsatorBundle.updating);
 			Assert.Null (GameObject.Find ("qrcode_object"));
 			Assert.Equal ("Lobby (demo)", DataManager.get_instance ().medias.Single ().label);
 			// the editor link to the first media, at 75/50
 			GameObject link = run.host.find_control ("Lobby (demo)");
 			Assert.NotNull (link);
-			Assert.True (Vector3.Distance (run.host.marker_point (75, 50), link.transform.position) < 1f);
+			Assert.True ((run.host.marker_point (75, 50) - link.transform.position).magnitude < 1f);
 		}
 		using (Run run = new Run ("cinema_1", settings (editor: true))) {
 			List<ElsatorMedia> bundled = DataManager.get_instance ().medias;

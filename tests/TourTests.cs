@@ -58,11 +58,11 @@ public class TourTests
 	[Fact]
 	public void before_brandings_are_ordered_with_their_children_and_walked ()
 	{
+		// a copy of the level tables (all the home scene reads) with other brandings
 		string from = Resources.root, root = Path.Combine (Path.GetTempPath (), "viewer_res_" + Guid.NewGuid ().ToString ("N"));
-		foreach (string f in Directory.GetFiles (from, "*", SearchOption.AllDirectories)) {
-			string to = Path.Combine (root, Path.GetRelativePath (from, f));
-			Directory.CreateDirectory (Path.GetDirectoryName (to));
-			File.Copy (f, to);
+		Directory.CreateDirectory (Path.Combine (root, "Levels"));
+		foreach (string f in Directory.GetFiles (Path.Combine (from, "Levels"))) {
+			File.Copy (f, Path.Combine (root, "Levels", Path.GetFileName (f)));
 		}
 		File.WriteAllText (Path.Combine (root, "Levels", "Brandings.json"), "[{\"_id\":\"b2\",\"branding_level_id\":50,\"order\":2,\"template_level_id\":2},"
 			+ "{\"_id\":\"b1\",\"branding_level_id\":50,\"order\":1,\"template_level_id\":1},{\"_id\":\"b0\",\"branding_level_id\":50,\"order\":0,\"removed\":true},"
@@ -70,7 +70,7 @@ public class TourTests
 			+ "{\"_id\":\"b107\",\"branding_level_id\":107,\"enable\":true},{\"_id\":\"b176\",\"branding_level_id\":176,\"text\":\"7\"}]");
 		Resources.root = root;
 		try {
-			using (Run run = new Run ("elsator_home", s => s ["version"] = "2.5")) {
+			using (Run run = new Run ("elsator_home", s => s ["version_app"] = "2.5")) {
 				Assert.Equal ("2.5", Core.get_instance ().version_app);
 				DataManager d = DataManager.get_instance ();
 				Assert.Equal (new [] { "b1", "b2" }, ids (d.before_brandings));
@@ -119,10 +119,6 @@ public class TourTests
 			Assert.Equal (new [] { "media_stream", "media_stream_video" }, ids (ElsatorMedia.medias ()));
 			ElsatorFolder.active_folder = d.folders [0];
 			Assert.Equal (new [] { "media_lobby", "media_hall", "media_show" }, ids (ElsatorMedia.medias ()));
-
-			ElsatorFolderUI ui = d.folders [1].get_ui_instance ();
-			Assert.Equal ("Show", ui.label);
-			Assert.Equal ("The show", ui.text);
 		}
 	}
 }

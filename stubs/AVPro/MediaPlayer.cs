@@ -18,14 +18,13 @@ public class MediaPlayerEvent {
 	List<Action<MediaPlayer, EventType, ErrorCode>> listeners = new List<Action<MediaPlayer, EventType, ErrorCode>>();
 
 	public void AddListener(Action<MediaPlayer, EventType, ErrorCode> call) { listeners.Add(call); }
-	public void RemoveListener(Action<MediaPlayer, EventType, ErrorCode> call) { listeners.Remove(call); }
 	public void Invoke(MediaPlayer player, EventType type, ErrorCode code) {
 		foreach (var call in listeners.ToArray()) call(player, type, code);
 	}
 }
 
 public class MediaPlayer : MonoBehaviour {
-	public enum FileLocation { AbsolutePathOrURL, RelativeToStreamingAssetsFolder, RelativeToPersistentDataFolder }
+	public enum FileLocation { AbsolutePathOrURL, RelativeToStreamingAssetsFolder }
 
 	public bool m_Loop;
 	public bool m_AutoStart = true;
@@ -52,8 +51,7 @@ public class MediaPlayer : MonoBehaviour {
 
 	public bool OpenVideoFromFile(FileLocation location, string path, bool autoPlay = true) {
 		m_VideoPath = path;
-		resolved_path = location == FileLocation.RelativeToStreamingAssetsFolder ? Path.Combine(Application.streamingAssetsPath, path)
-			: location == FileLocation.RelativeToPersistentDataFolder ? Path.Combine(Application.persistentDataPath, path) : path;
+		resolved_path = location == FileLocation.RelativeToStreamingAssetsFolder ? Path.Combine(Application.streamingAssetsPath, path) : path;
 		string local = resolved_path.StartsWith("file://") ? resolved_path.Substring(7) : resolved_path;
 		exists = local.StartsWith("http://") || local.StartsWith("https://") || File.Exists(local);
 		is_open = false;

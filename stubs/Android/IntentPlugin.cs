@@ -16,8 +16,6 @@ public class IntentPlugin {
 	public static int volume_level = 7;
 	public static string path;
 	public static List<string> galleries_opened = new List<string>();
-	public static List<string> thumbnails = new List<string>();
-	public static List<string> uploads = new List<string>();
 
 	public string get_path() {
 		return path ?? Application.persistentDataPath;
@@ -59,7 +57,6 @@ public class IntentPlugin {
 			}
 			if (File.Exists(save_path)) break;
 		}
-		thumbnails.Add(save_path);
 		Debug.Log("IntentPlugin: thumbnail " + video_path + " -> " + save_path + (File.Exists(save_path) ? "" : " (failed)"));
 		if (async) {
 			Engine.send_message("onPostExecute", "onPostExecute", save_path);
@@ -67,7 +64,6 @@ public class IntentPlugin {
 	}
 
 	public void upload_image(string url, string image_path, string tags, string type) {
-		uploads.Add(url + " " + image_path);
 		try {
 			using (var client = new HttpClient(new HttpClientHandler { UseProxy = false }))
 			using (var form = new MultipartFormDataContent()) {

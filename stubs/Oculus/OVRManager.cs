@@ -1,11 +1,8 @@
-// Stands in for the Oculus Utilities' OVRManager and its OVRDisplay; RecenterPose is counted.
+// Stands in for the Oculus Utilities' OVRManager and its OVRDisplay; RecenterPose is traced.
 using UnityEngine;
 
 public class OVRDisplay {
-	public int recenter_count;
-
 	public void RecenterPose() {
-		recenter_count++;
 		Debug.Log("OVRDisplay: RecenterPose");
 	}
 }

@@ -14,14 +14,7 @@ using UnityEngine;
 namespace Parse {
 
 public static class ParseClient {
-	public static string application_id;
-	public static string dotnet_key;
-	public static bool initialized;
-
 	public static void Initialize(string applicationId, string dotnetKey) {
-		application_id = applicationId;
-		dotnet_key = dotnetKey;
-		initialized = true;
 		ParseInstallation.load_current();
 	}
 }
@@ -44,12 +37,6 @@ public class ParseObject {
 
 	public bool ContainsKey(string key) {
 		return fields.ContainsKey(key);
-	}
-
-	public T Get<T>(string key) {
-		object value = fields[key];
-		if (value == null || value is T) return (T)value;
-		return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
 	}
 
 	public Task SaveAsync() {
@@ -86,10 +73,8 @@ public class ParseInstallation : ParseObject {
 public class ParseQuery<T> where T : ParseObject {
 	string class_name;
 	string order_key;
-	bool descending;
 	int skip;
 	int limit = 100;
-	List<KeyValuePair<string, object>> equal_to = new List<KeyValuePair<string, object>>();
 
 	public ParseQuery(string className) {
 		class_name = className;
@@ -97,23 +82,18 @@ public class ParseQuery<T> where T : ParseObject {
 
 	ParseQuery<T> with(Action<ParseQuery<T>> change) {
 		var copy = (ParseQuery<T>)MemberwiseClone();
-		copy.equal_to = new List<KeyValuePair<string, object>>(equal_to);
 		change(copy);
 		return copy;
 	}
 
-	public ParseQuery<T> OrderBy(string key) { return with(q => { q.order_key = key; q.descending = false; }); }
-	public ParseQuery<T> OrderByDescending(string key) { return with(q => { q.order_key = key; q.descending = true; }); }
+	public ParseQuery<T> OrderByDescending(string key) { return with(q => q.order_key = key); }
 	public ParseQuery<T> Skip(int count) { return with(q => q.skip = count); }
 	public ParseQuery<T> Limit(int count) { return with(q => q.limit = count); }
-	public ParseQuery<T> WhereEqualTo(string key, object value) { return with(q => q.equal_to.Add(new KeyValuePair<string, object>(key, value))); }
 
 	public Task<IEnumerable<T>> FindAsync() {
-		IEnumerable<ParseObject> found = ParseStore.rows(class_name)
-			.Where(o => equal_to.All(w => Equals(ParseStore.comparable(ParseStore.value(o, w.Key)), ParseStore.comparable(w.Value))));
+		IEnumerable<ParseObject> found = ParseStore.rows(class_name);
 		if (order_key != null) {
-			found = descending ? found.OrderByDescending(o => ParseStore.comparable(ParseStore.value(o, order_key)), ParseStore.comparer)
-				: found.OrderBy(o => ParseStore.comparable(ParseStore.value(o, order_key)), ParseStore.comparer);
+			found = found.OrderByDescending(o => ParseStore.comparable(ParseStore.value(o, order_key)), ParseStore.comparer);
 		}
 		return Task.FromResult<IEnumerable<T>>(found.Skip(skip).Take(limit).Cast<T>().ToList());
 	}

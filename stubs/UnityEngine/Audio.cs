@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AudioSource, AudioClip and AudioDataLoadState: state only (clip, playing,
-// volume, clock on the real time), no sound.
+// volume), no sound.
 using System;
 
 namespace UnityEngine {
@@ -30,8 +30,6 @@ public class AudioSource : Behaviour {
 	public float spatialBlend;
 	float m_Volume = 1;
 	bool playing;
-	float start_time;
-	long started_at;
 
 	// Clamped to 0..1, as Unity does.
 	public float volume {
@@ -41,27 +39,11 @@ public class AudioSource : Behaviour {
 
 	public bool isPlaying { get { return playing; } }
 
-	// Seconds into the clip; runs on the real clock while playing.
-	public float time {
-		get { return playing ? start_time + (float)System.Diagnostics.Stopwatch.GetElapsedTime(started_at).TotalSeconds : start_time; }
-		set {
-			start_time = value;
-			started_at = System.Diagnostics.Stopwatch.GetTimestamp();
-		}
-	}
-
 	public void Play() {
-		time = 0;
 		playing = true;
 	}
 
-	public void Pause() {
-		start_time = time;
-		playing = false;
-	}
-
 	public void Stop() {
-		start_time = 0;
 		playing = false;
 	}
 

@@ -1,12 +1,11 @@
-// Stand-in for Unity's engine (UnityEngine) in this project: the frame loop (Engine, stand-in only), Time,
-// Debug, Application, SceneManagement.SceneManager, SystemInfo and Screen.
+// Stand-in for Unity's engine (UnityEngine) in this project: the frame loop (Engine, stand-in only),
+// Debug, Application, SystemInfo and Screen.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine {
 
@@ -49,7 +48,6 @@ public static class Engine {
 
 	public static void Frame() {
 		frame_count++;
-		Time.tick();
 		(string name, string method, object arg)[] batch;
 		lock (messages) {
 			batch = messages.ToArray();
@@ -98,7 +96,6 @@ public static class Engine {
 			}
 			Application.loadedLevelName = name;
 			build(() => scene_builder?.Invoke(name));
-			SceneManager.loaded(name);
 		}
 	}
 
@@ -206,19 +203,12 @@ public static class Engine {
 			Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 			return null;
 		}
-		Coroutine c = new Coroutine { owner = owner };
-		c.stack.Push(routine);
+		Coroutine c = new Coroutine { owner = owner, routine = routine };
 		c.step();
 		if (!c.done) {
 			coroutines.Add(c);
 		}
 		return c;
-	}
-
-	internal static void stop_coroutines(MonoBehaviour owner) {
-		foreach (Coroutine c in coroutines.Where(c => c.owner == owner)) {
-			c.done = true;
-		}
 	}
 
 	static readonly Dictionary<(Type, string), MethodInfo> messages_found = new Dictionary<(Type, string), MethodInfo>();
@@ -264,25 +254,8 @@ public static class Engine {
 	}
 }
 
-public static class Time {
-	static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-
-	public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
-	// At the start of the current frame.
-	public static float time { get; private set; }
-	public static float deltaTime { get; private set; }
-	public static int frameCount => Engine.frame_count;
-
-	internal static void tick() {
-		float now = realtimeSinceStartup;
-		deltaTime = now - time;
-		time = now;
-	}
-}
-
 public static class Debug {
 	public static void Log(object message) => Console.WriteLine(message ?? "Null");
-	public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
 	public static void LogError(object message) => Console.WriteLine("Error: " + message);
 	public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
 }
@@ -321,25 +294,6 @@ public static class SystemInfo {
 public static class Screen {
 	public static int width => 1920;
 	public static int height => 1080;
-}
-
-}
-
-namespace UnityEngine.SceneManagement {
-
-public enum LoadSceneMode { Single, Additive }
-
-public struct Scene {
-	public string name { get; internal set; }
-}
-
-public static class SceneManager {
-	public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-	// At the end of the frame.
-	public static void LoadScene(string sceneName) => Engine.load_scene(sceneName);
-
-	internal static void loaded(string name) => sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single);
 }
 
 }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace UnityEngine {
 
 public static class GUI {
-	// Stand-in: texts of Box/Label/Button drawn since the last new_frame (the last frame's after Engine.Frame).
+	// Stand-in: texts of Box/Button drawn since the last new_frame (the last frame's after Engine.Frame).
 	public static List<string> last_texts = new List<string>();
 	static List<string> clicks = new List<string>();
 	static List<string> clicks_this_frame = new List<string>();
@@ -31,19 +31,11 @@ public static class GUI {
 	public static void Box(Rect position, string text) {
 		last_texts.Add(text);
 	}
-
-	public static void Label(Rect position, string text) {
-		last_texts.Add(text);
-	}
 }
 
 public static class GUILayout {
 	public static void Box(string text, params GUILayoutOption[] options) {
 		GUI.Box(new Rect(0, 0, 0, 0), text);
-	}
-
-	public static void Label(string text, params GUILayoutOption[] options) {
-		GUI.Label(new Rect(0, 0, 0, 0), text);
 	}
 
 	public static bool Button(string text, params GUILayoutOption[] options) {
@@ -56,10 +48,6 @@ public static class GUILayout {
 
 	public static GUILayoutOption Height(float height) {
 		return new GUILayoutOption("height", height);
-	}
-
-	public static GUILayoutOption Width(float width) {
-		return new GUILayoutOption("width", width);
 	}
 }
 

@@ -10,7 +10,6 @@ public class Gyroscope {
 	public Vector3 rotationRate { get; set; }
 	public Vector3 rotationRateUnbiased { get; set; }
 	public Vector3 userAcceleration { get; set; }
-	public Quaternion attitude { get; set; } = Quaternion.identity;
 	public bool enabled { get; set; }
 
 	internal Gyroscope() {

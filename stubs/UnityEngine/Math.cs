@@ -11,8 +11,6 @@ public struct Vector2 {
 
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-	public static Vector2 zero => new Vector2(0, 0);
-	public static Vector2 one => new Vector2(1, 1);
 	public float magnitude => MathF.Sqrt(x * x + y * y);
 
 	public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
@@ -54,8 +52,6 @@ public struct Vector3 {
 	public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 	public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 	public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-	public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-	public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
 	public static float Angle(Vector3 from, Vector3 to) {
 		float d = from.magnitude * to.magnitude;
@@ -170,8 +166,6 @@ public struct Matrix4x4 {
 		set { m[row + column * 4] = value; }
 	}
 
-	public static Matrix4x4 identity => TRS(Vector3.zero, Quaternion.identity, Vector3.one);
-
 	public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
 		Vector3[] axes = { q * Vector3.right * s.x, q * Vector3.up * s.y, q * Vector3.forward * s.z, pos };
 		Matrix4x4 r = new Matrix4x4();
@@ -195,14 +189,6 @@ public struct Matrix4x4 {
 		}
 		return r;
 	}
-
-	public Vector3 MultiplyPoint(Vector3 p) {
-		float w = this[3, 0] * p.x + this[3, 1] * p.y + this[3, 2] * p.z + this[3, 3];
-		return new Vector3(
-			this[0, 0] * p.x + this[0, 1] * p.y + this[0, 2] * p.z + this[0, 3],
-			this[1, 0] * p.x + this[1, 1] * p.y + this[1, 2] * p.z + this[1, 3],
-			this[2, 0] * p.x + this[2, 1] * p.y + this[2, 2] * p.z + this[2, 3]) / w;
-	}
 }
 
 public static class Mathf {
@@ -217,25 +203,16 @@ public static class Mathf {
 	public static float Atan2(float y, float x) => MathF.Atan2(y, x);
 	public static float Abs(float f) => MathF.Abs(f);
 	public static int Abs(int i) => Math.Abs(i);
-	public static float Min(float a, float b) => MathF.Min(a, b);
-	public static int Min(int a, int b) => Math.Min(a, b);
-	public static float Max(float a, float b) => MathF.Max(a, b);
-	public static int Max(int a, int b) => Math.Max(a, b);
 	public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 	public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
 	public static float Clamp01(float value) => Clamp(value, 0, 1);
-	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-	public static float Round(float f) => MathF.Round(f);
-	public static int RoundToInt(float f) => (int)MathF.Round(f);
-	public static int FloorToInt(float f) => (int)MathF.Floor(f);
 }
 
 public static class Random {
 	static readonly System.Random rng = new System.Random();
 
-	// max is exclusive for ints and inclusive for floats, as in Unity.
+	// max is exclusive, as in Unity.
 	public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-	public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
 }
 
 public struct Color {
@@ -245,7 +222,6 @@ public struct Color {
 
 	public static Color white => new Color(1, 1, 1);
 	public static Color black => new Color(0, 0, 0);
-	public static Color clear => new Color(0, 0, 0, 0);
 
 	public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 }

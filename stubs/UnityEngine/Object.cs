@@ -303,45 +303,24 @@ public class MonoBehaviour : Behaviour {
 		}
 		return StartCoroutine((IEnumerator)Engine.invoke(this, m, m.GetParameters().Length == 0 ? null : new[] { value }));
 	}
-
-	public void StopAllCoroutines() => Engine.stop_coroutines(this);
 }
 
-// A running coroutine: an IEnumerator advanced once a frame by Engine; a yielded IEnumerator runs nested,
-// a yielded WWW (or object with keepWaiting, or Coroutine) holds it until done.
+// A running coroutine: an IEnumerator advanced once a frame by Engine; a yielded WWW holds it until done.
 public sealed class Coroutine {
 	internal MonoBehaviour owner;
-	internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+	internal IEnumerator routine;
 	internal object waiting;
 	internal bool done;
 	internal int frame;
 
-	internal bool ready {
-		get {
-			if (waiting is WWW w) {
-				return w.isDone;
-			}
-			if (waiting is Coroutine c) {
-				return c.done;
-			}
-			PropertyInfo keep = waiting?.GetType().GetProperty("keepWaiting");
-			return keep == null || !(bool)keep.GetValue(waiting);
-		}
-	}
+	internal bool ready => !(waiting is WWW w) || w.isDone;
 
 	internal void step() {
 		frame = Engine.frame_count;
 		try {
-			while (stack.Count > 0) {
-				IEnumerator top = stack.Peek();
-				if (!top.MoveNext()) {
-					stack.Pop();
-				} else if (top.Current is IEnumerator nested) {
-					stack.Push(nested);
-				} else {
-					waiting = top.Current;
-					return;
-				}
+			if (routine.MoveNext()) {
+				waiting = routine.Current;
+				return;
 			}
 		} catch (Exception e) {
 			Debug.LogException(e);

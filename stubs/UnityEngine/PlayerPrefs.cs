@@ -56,17 +56,6 @@ public static class PlayerPrefs {
 		return store().floats.TryGetValue(key, out float value) ? value : defaultValue;
 	}
 
-	public static bool HasKey(string key) {
-		Store s = store();
-		return s.strings.ContainsKey(key) || s.ints.ContainsKey(key) || s.floats.ContainsKey(key);
-	}
-
-	public static void DeleteAll() {
-		loaded = new Store();
-		loaded_path = file_path();
-		Save();
-	}
-
 	public static void Save() {
 		string path = file_path();
 		Directory.CreateDirectory(Path.GetDirectoryName(path));

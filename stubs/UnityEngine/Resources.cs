@@ -59,16 +59,6 @@ public class Texture2D : Texture {
 		int i = index(x, y);
 		return new Color(rgba[i] / 255f, rgba[i + 1] / 255f, rgba[i + 2] / 255f, rgba[i + 3] / 255f);
 	}
-
-	public void SetPixel(int x, int y, Color color) {
-		int i = index(x, y);
-		rgba[i] = (byte)Math.Round(Mathf.Clamp01(color.r) * 255);
-		rgba[i + 1] = (byte)Math.Round(Mathf.Clamp01(color.g) * 255);
-		rgba[i + 2] = (byte)Math.Round(Mathf.Clamp01(color.b) * 255);
-		rgba[i + 3] = (byte)Math.Round(Mathf.Clamp01(color.a) * 255);
-	}
-
-	public void Apply() { }
 }
 
 public class TextAsset : Object {
@@ -128,8 +118,6 @@ public static class Resources {
 		cache[file] = asset;
 		return asset;
 	}
-
-	public static T Load<T>(string path) where T : Object => Load(path) as T;
 
 	// One object a line, two spaces of indent a level: `Name: Comp, Comp(field=value, ref=ChildName)`.
 	// `GameObject(active=false, tag=..., layer=...)` sets the object itself; `Transform(localPosition=(0,1,2))`
@@ -199,13 +187,19 @@ public static class Resources {
 
 	static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-	// A component type by simple (or full) name, from any loaded assembly.
-	static Component add(GameObject go, string name) {
+	// Stand-in only (the host's add uses it too): a component type by simple (or full) name, from any
+	// loaded assembly; null when there is none.
+	public static Type component_type(string name) {
 		if (!types.TryGetValue(name, out Type type)) {
 			types[name] = type = new[] { typeof(Component).Assembly }.Concat(AppDomain.CurrentDomain.GetAssemblies())
 				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-				.FirstOrDefault(t => typeof(Component).IsAssignableFrom(t) && (t.Name == name || t.FullName == name));
+				.FirstOrDefault(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && (t.Name == name || t.FullName == name));
 		}
+		return type;
+	}
+
+	static Component add(GameObject go, string name) {
+		Type type = component_type(name);
 		if (type == null) {
 			Debug.LogError("Prefab: no component type " + name);
 			return null;
@@ -213,7 +207,9 @@ public static class Resources {
 		return go.AddComponent(type);
 	}
 
-	static void assign(object target, string key, string raw, GameObject self, GameObject root) {
+	// Stand-in only (the host's add uses it too): sets a field or property by name from its text. Objects
+	// and components are found by name under self, then under root (with no root, in the scene).
+	public static void assign(object target, string key, string raw, GameObject self, GameObject root) {
 		raw = raw.Trim();
 		if (raw.Length > 1 && raw[0] == '"' && raw[^1] == '"') {
 			raw = raw[1..^1];
@@ -248,7 +244,7 @@ public static class Resources {
 			return Enum.Parse(type, raw, true);
 		}
 		if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) {
-			GameObject found = named(self, raw) ?? named(root, raw);
+			GameObject found = named(self, raw) ?? (root == null ? GameObject.Find(raw) : named(root, raw));
 			return type == typeof(GameObject) ? found : found?.GetComponent(type);
 		}
 		if (typeof(Object).IsAssignableFrom(type)) {

@@ -19,7 +19,6 @@ public class Transform : Component, IEnumerable {
 		set { SetParent(value); }
 	}
 
-	public int childCount => children.Count;
 	public Transform GetChild(int index) => children[index];
 	public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
@@ -83,14 +82,8 @@ public class Transform : Component, IEnumerable {
 		set { rotation = Quaternion.Euler(value); }
 	}
 
-	public Vector3 localEulerAngles {
-		get { return localRotation.eulerAngles; }
-		set { localRotation = Quaternion.Euler(value); }
-	}
-
 	public Vector3 forward => rotation * Vector3.forward;
 	public Vector3 up => rotation * Vector3.up;
-	public Vector3 right => rotation * Vector3.right;
 
 	public Vector3 TransformPoint(Vector3 p) {
 		Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p);

@@ -31,32 +31,20 @@ public class Image : Graphic {
 }
 
 public class Selectable : Behaviour {
-	public bool interactable = true;
-	public Graphic targetGraphic;
-
-	// The target graphic as an Image; unset, the Image on the same object (as Unity's editor sets it up).
-	public Image image {
-		get {
-			if (targetGraphic == null) {
-				return GetComponent<Image>();
-			}
-			return targetGraphic as Image;
-		}
-		set { targetGraphic = value; }
-	}
+	// The Image on the same object, as Unity's editor sets a button up.
+	public Image image => GetComponent<Image>();
 }
 
 public class Button : Selectable {
 }
 
 public class Slider : Selectable {
-	public float minValue = 0;
-	public float maxValue = 1;
 	float m_Value;
 
+	// Clamped to the default range, 0..1.
 	public float value {
 		get { return m_Value; }
-		set { m_Value = Math.Max(minValue, Math.Min(maxValue, value)); }
+		set { m_Value = Math.Clamp(value, 0f, 1f); }
 	}
 }
 
