@@ -41,9 +41,9 @@ public class MediaPlayerCtrl : MonoBehaviour {
 		resolved_path = strFileName.Contains("://") || Path.IsPathRooted(strFileName) ? strFileName
 			: Path.Combine(Application.streamingAssetsPath, strFileName);
 		string local = resolved_path.StartsWith("file://") ? resolved_path.Substring(7) : resolved_path;
-		duration_ms = File.Exists(local) ? probe_duration_ms(local) : -1;
-		exists = local.StartsWith("http://") || local.StartsWith("https://") || duration_ms >= 0;
-		duration_ms = Math.Max(0, duration_ms);
+		int probed_ms = File.Exists(local) ? probe_duration_ms(local) : -1;
+		exists = local.StartsWith("http://") || local.StartsWith("https://") || probed_ms >= 0;
+		duration_ms = Math.Max(0, probed_ms);
 		m_CurrentState = MEDIAPLAYER_STATE.NOT_READY;
 		play_requested = m_bAutoPlay;
 		clock_ms = 0;
