@@ -10,7 +10,7 @@ public class EasyMovieTextureControl : MonoBehaviour {
 		screen_object = GameObject.CreatePrimitive(PrimitiveType.Quad);
 		screen_object.transform.position = new Vector3(0f, 0f, 0f);
 		// 1.6 by 0.9 keeps a 16:9 aspect for the screen.
-		screen_object.transform.localScale = new Vector3(1.6f, 0f, 0.9f);
+		screen_object.transform.localScale = new Vector3(1.6f, 0.9f, 1f);
 		EasyMovieTextureManager.get_instance().load_and_play( path, true, true, screen_object);
 		control = screen_object.GetComponent<MediaPlayerCtrl>();
 	}

@@ -40,7 +40,7 @@ public class EasyMovieTextureFinder : MonoBehaviour {
 		// destroys just that one.
 		screen_object = GameObject.CreatePrimitive(PrimitiveType.Quad);
 		screen_object.transform.position = new Vector3(0f, 0f, 0f);
-		screen_object.transform.localScale = new Vector3(1.6f, 0f, 0.9f);
+		screen_object.transform.localScale = new Vector3(1.6f, 0.9f, 1f);
 		EasyMovieTextureManager.get_instance().load_and_play( path, true, true, screen_object);
 	}
 	private void finish(){

@@ -59,11 +59,12 @@ public class IntentPlugin {
 	}
 
 	/// <summary>
-	/// Paths with no registered receiver are ignored. An entry stays in the map after delivery.
+	/// Paths with no registered receiver are ignored. An entry leaves the map at delivery.
 	/// </summary>
 	public void on_post_execute_thumbnail( string save_path ){
 		if(async_receivers.ContainsKey(save_path) ){
 			async_receivers[save_path].on_post_execute( save_path); 
+			async_receivers.Remove(save_path);
 		}
 	}
 	

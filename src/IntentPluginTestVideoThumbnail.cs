@@ -27,9 +27,9 @@ public class IntentPluginTestVideoThumbnail : MonoBehaviour
                         // material.
                         go.GetComponent<Renderer>().material.mainTexture = texture;
 
-                        // Upload key has the form safe-date/device-id/file-name.
+                        // Upload key has the form safe-date/device-id/thumbnail-name.
                         string fileName = Path.Combine(
-                            Path.Combine(DateUtils.to_safe_date_string(DateTime.UtcNow), SystemInfo.deviceUniqueIdentifier), Path.GetFileName(file));
+                            Path.Combine(DateUtils.to_safe_date_string(DateTime.UtcNow), SystemInfo.deviceUniqueIdentifier), Path.GetFileName(save_path));
 
                         AWSUtils.get_instance().upload(save_path, fileName);
                     });

@@ -56,17 +56,17 @@ public class elsator_finder:elsator_base
 		Transform text = movie_gameobject.transform.Find ("Text");
 		Transform raw_image = movie_gameobject.transform.Find ("RawImage");
 		var name = text.gameObject.GetComponent<Text> ().text;
-		// A name counts as a video if it contains one of these extensions anywhere, not only at
-		// the end; anything else is opened as a directory, including "..".
+		// A name counts as a video if it ends with one of these extensions; anything else is
+		// opened as a directory, including "..".
 		if (
-			name.Contains (".mp4") ||
-			name.Contains (".3gp") || 
-			name.Contains (".ts") ||
-			name.Contains (".webm") || 
-			name.Contains (".mkv") || 
-			name.Contains (".f4v") || 
-			name.Contains (".avi") || 
-			name.Contains (".flv")) { 
+			name.EndsWith (".mp4") ||
+			name.EndsWith (".3gp") || 
+			name.EndsWith (".ts") ||
+			name.EndsWith (".webm") || 
+			name.EndsWith (".mkv") || 
+			name.EndsWith (".f4v") || 
+			name.EndsWith (".avi") || 
+			name.EndsWith (".flv")) { 
 			play (Core.get_instance().active_file_finder.get_full_path (name));
 		} else {
 			Core.get_instance ().active_file_finder.find (name, true);
@@ -124,14 +124,14 @@ public class elsator_finder:elsator_base
 		on_file_object.transform.localScale = Vector3.one;
 		Transform text = on_file_object.transform.Find ("Text");
 		text.gameObject.GetComponent<Text> ().text = path;
-		if (path.Contains (".mp4") || 
-			path.Contains (".3gp")|| 
-			path.Contains (".ts") || 
-			path.Contains (".webm") || 
-			path.Contains (".mkv") || 
-			path.Contains (".avi") || 
-			path.Contains (".f4v") || 
-			path.Contains (".flv")) { 
+		if (path.EndsWith (".mp4") || 
+			path.EndsWith (".3gp")|| 
+			path.EndsWith (".ts") || 
+			path.EndsWith (".webm") || 
+			path.EndsWith (".mkv") || 
+			path.EndsWith (".avi") || 
+			path.EndsWith (".f4v") || 
+			path.EndsWith (".flv")) { 
 			var video_raw_image = on_file_object.transform.Find ("RawImage").gameObject;
 			RawImage image = video_raw_image.GetComponent<RawImage> ();
 			// Shows a play icon until the thumbnail loader replaces it.

@@ -75,6 +75,8 @@ public class DemoSceneTests
 			run.cmd ("add EasyMovieTextureControl path=" + Run.video (Path.Combine (run.data, "a.mp4"), "-f lavfi -i color=s=64x36:d=2"), "frames 3", "click Pause/Play", "frames 2");
 			MediaPlayerCtrl control = player ("Quad");
 			Assert.Equal (MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, control.m_CurrentState);
+			// a 16:9 screen in the quad's plane
+			Assert.Equal (new Vector3 (1.6f, 0.9f, 1f), control.transform.localScale);
 			Assert.Equal (2000, control.GetDuration ());
 			int before = control.GetSeekPosition ();
 			run.cmd ("click Foward", "frames 2");
@@ -94,6 +96,7 @@ public class DemoSceneTests
 			run.cmd ("click a.mp4", "frames 3");
 			Assert.Equal ("file://" + path, player ("Quad").resolved_path);
 			Assert.Equal (MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, player ("Quad").m_CurrentState);
+			Assert.Equal (new Vector3 (1.6f, 0.9f, 1f), player ("Quad").transform.localScale);
 			run.cmd ("click finish", "frames 2");
 			Assert.Null (GameObject.Find ("Quad"));
 		}
@@ -127,8 +130,8 @@ public class DemoSceneTests
 		using (Run run = new Run ("empty", s => s ["s3_url"] = Server.url)) {
 			Run.video (Path.Combine (run.data, "external", "a.mp4"));
 			run.cmd ("add IntentPluginTestVideoThumbnail+Quad name=onPostExecute", "frames 2", "click a.mp4");
-			string stored = Path.Combine (Server.root, "viewer", DateUtils.to_safe_date_string (DateTime.UtcNow), SystemInfo.deviceUniqueIdentifier, "a.mp4");
-			for (Stopwatch watch = Stopwatch.StartNew (); !run.log.ToString ().Contains ("/a.mp4 done") && watch.Elapsed.TotalSeconds < 30;) {
+			string stored = Path.Combine (Server.root, "viewer", DateUtils.to_safe_date_string (DateTime.UtcNow), SystemInfo.deviceUniqueIdentifier, "a.png");
+			for (Stopwatch watch = Stopwatch.StartNew (); !run.log.ToString ().Contains ("/a.png done") && watch.Elapsed.TotalSeconds < 30;) {
 				run.cmd ("frames 5");
 			}
 			Assert.True (File.Exists (stored), run.log.ToString ());

@@ -23,10 +23,9 @@ namespace Amazon
         /// </summary>
         SystemDiagnostics = 1 << 1,
         /// <summary>
-        /// Value 3 equals Log4Net | SystemDiagnostics as bits, so tests with HasFlag on either of
-        /// those also match UnityLogger.
+        /// Logging using the Unity logger.
         /// </summary>
-        UnityLogger = 3
+        UnityLogger = 1 << 2
     }
 
     /// <summary>
