@@ -48,7 +48,9 @@ public class CardboardEKFTracker : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		update_tracking ();
+		if (in_tracking) {
+			update_tracking ();
+		}
 	}
 
 	void OnGUI(){

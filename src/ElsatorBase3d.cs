@@ -31,6 +31,7 @@ public class ElsatorBase3d : ElsatorBase
 
     public bool use_show_start;
     public float show_start;
+    bool show_started = false;
 
     public bool use_show_end;
     public float show_end;
@@ -70,11 +71,12 @@ public class ElsatorBase3d : ElsatorBase
     }
 
     /// <summary>
-    /// Called on every create so play_start and play_end can fire again after a rebuild.
+    /// Called on every create so show_start, play_start and play_end can fire again after a rebuild.
     /// </summary>
     private void reset_on_create ()
     {
         should_create = false;
+        show_started = false;
         play_started = false;
         play_ended = false;
     }
@@ -227,16 +229,22 @@ public class ElsatorBase3d : ElsatorBase
     }
 
     /// <summary>
-    /// Only the primary link object is toggled; link_object_right stays in its current state.
+    /// The right-eye copy of stereo media is toggled with the link object.
     /// </summary>
     protected void on_hide ()
     {
         link_object.SetActive (false);
+        if (link_object_right != null) {
+            link_object_right.SetActive (false);
+        }
     }
 
     protected void on_cancel ()
     {
         link_object.SetActive (true);
+        if (link_object_right != null) {
+            link_object_right.SetActive (true);
+        }
     }
 
     /* Controller */
@@ -250,8 +258,8 @@ public class ElsatorBase3d : ElsatorBase
 
     /// <summary>
     /// current_time is compared with a strict greater-than against each time cast to int, so
-    /// fractional times are truncated. Show start and show end are checked again on every frame;
-    /// play start and play end fire only once per create.
+    /// fractional times are truncated. Show end is checked again on every frame; show start, play
+    /// start and play end fire only once per create, so a hotspot hidden by a press stays hidden.
     /// </summary>
     public virtual void update (int current_time = 0)
     {
@@ -263,7 +271,8 @@ public class ElsatorBase3d : ElsatorBase
 
             // If show_end is not after show_start, both run in the same frame and the hotspot ends
             // up hidden, because the end check runs second.
-            if (use_show_start && current_time > (int)show_start) {
+            if (use_show_start && show_started == false && current_time > (int)show_start) {
+                show_started = true;
                 on_show_start ();
             }
 
@@ -326,7 +335,7 @@ public class ElsatorBase3d : ElsatorBase
     protected void apply_parent (GameObject parent, GameObject go, Vector3 position)
     {
     		if (parent_hotspot == null) {
-            go.transform.SetParent (parent.transform);
+            go.transform.SetParent (parent != null ? parent.transform : null);
             go.transform.localPosition = position;
   	  	} else if (parent_hotspot.opened != null) {
             go.transform.SetParent (parent.transform);

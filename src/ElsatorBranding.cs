@@ -126,14 +126,14 @@ public class ElsatorBranding : ElsatorBase
     }
 
     /// <summary>
-    /// The text is parsed with Single.Parse in the current culture; text that is not a number
-    /// throws.
+    /// The text is parsed with Single.Parse in the invariant culture (a dot for decimals); text that
+    /// is not a number throws.
     /// </summary>
     public static float get_float (int branding_level_id, float default_value)
     {
         ElsatorBranding branding = ElsatorBranding.get (branding_level_id);
         if (branding != null) {
-            return Single.Parse(branding.text);
+            return Single.Parse(branding.text, System.Globalization.CultureInfo.InvariantCulture);
         } else {
             return default_value;
         }

@@ -65,7 +65,7 @@ public class ElsatorDialog
         GameObject prefab = Resources.Load ("Prefabs/StickDialog") as GameObject;
         opened = UnityEngine.Object.Instantiate (prefab, position, Quaternion.identity) as GameObject;
           
-        opened.transform.SetParent (parent.transform);
+        opened.transform.SetParent (parent != null ? parent.transform : null);
         opened.transform.localPosition = position;
         // It faces the camera position at the time of creation; it is not updated if the camera
         // moves later.

@@ -139,7 +139,7 @@ public class ElsatorDownload
         GameObject prefab = Resources.Load ("Prefabs/StickDownload") as GameObject;
         opened = UnityEngine.Object.Instantiate (prefab, position, Quaternion.identity) as GameObject;
           
-        opened.transform.SetParent (parent.transform);
+        opened.transform.SetParent (parent != null ? parent.transform : null);
         opened.transform.localPosition = position;
         opened.transform.LookAt (Camera.main.transform.position);
 
@@ -190,7 +190,7 @@ public class ElsatorDownload
 
     public void on_focus_button_pressed (GameObject go)
     {
-        on_cancel ();
+        on_download_cancel ();
     }
 
     public void destroy ()

@@ -69,6 +69,9 @@ public class ElsatorFile {
     if (!streaming) {
       Renderer renderer = target.GetComponent<Renderer> ();
       renderer.material.mainTexture = resource_load_as_texture_2d ();
+      if(callback != null){
+        callback (target);
+      }
       return;
     }
     TextureWithCacheExtension.load_from_urls_with_cache( target, "image", get_urls (require_original), callback );
@@ -114,8 +117,8 @@ public class ElsatorFile {
     if (Directory.Exists (default_root_path) && File.Exists (config_file_path)) {
       Debug.Log ("ElsaTor config_file exists.");
       var config_media_root_path = File.ReadAllText (config_file_path);
-      // Only line feeds are stripped; a trailing carriage return or space stays in the path.
-      config_media_root_path = config_media_root_path.Replace ("\n", String.Empty);
+      // Line feeds and carriage returns are stripped; a trailing space stays in the path.
+      config_media_root_path = config_media_root_path.Replace ("\r", String.Empty).Replace ("\n", String.Empty);
       if (config_media_root_path != String.Empty) {
         final_media_root_path = config_media_root_path;
         Debug.Log ("ElsaTor config_media_root_path: " + final_media_root_path);

@@ -51,12 +51,11 @@ public class ElsatorHotspot : ElsatorBase3d {
   }
 
   public override void create ( GameObject parent=null ) {
-    // Lists are cleared before the early return so a second create never keeps stale panel
-    // references.
-    reset ();
+    // A second create keeps the panel it built; the lists are cleared only when it is built again.
     if (link_object != null) {
       return;
     }
+    reset ();
     base.create (parent);
     
     // Offsets are percentages; divided by 100 they give the 0-1 coordinates uv_to_spherical
@@ -238,7 +237,7 @@ public class ElsatorHotspot : ElsatorBase3d {
   private void create_opened(Vector3 position, GameObject parent){
     GameObject prefab = Resources.Load ("Prefabs/StickHotspot") as GameObject;
     opened = (GameObject)GameObject.Instantiate ( prefab, position, Quaternion.identity);
-    opened.transform.SetParent (parent.transform);
+    opened.transform.SetParent (parent != null ? parent.transform : null);
     opened.transform.localPosition = position;
 
     // Turns the panel to face the main camera at creation time only.

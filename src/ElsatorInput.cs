@@ -58,7 +58,7 @@ public class ElsatorInput : ElsatorBase3d {
       "Prefabs/FocusButtonElsatorInput", false,
       (target, focus) => {
         target.GetComponent<SphereCollider>().radius = size / 2;
-        Core.get_instance ().overlay_text = destination.label;
+        Core.get_instance ().overlay_text = destination != null ? destination.label : string.Empty;
         // Overlay visibility is three times the fill, so the label shows fully at a third of the
         // fill.
         Core.get_instance ().overlay_visibility = focus.current_filling () * 3;
@@ -106,9 +106,9 @@ public class ElsatorInput : ElsatorBase3d {
     if (holder == null) {
       return;
     }
-    string debugString = input_default.ToString() + "-" + input_target.ToString() + "-" + input_value.ToString() + "/" + input_count.ToString() + " " + is_true ().ToString();
-    holder.label.text = debugString;
-    holder.label_shadow.text = debugString;
+    string label_text = use_label ? label : string.Empty;
+    holder.label.text = label_text;
+    holder.label_shadow.text = label_text;
     // The icon size is taken from the 80-unit default each call, e.g. icon_size 50 gives 40.
     holder.icon.rectTransform.sizeDelta = new Vector2 (80f, 80f) * icon_size / 100f;
     Debug.Log ("icons [input_value] : ");

@@ -23,11 +23,11 @@ public class ElsatorLink : ElsatorBase3d {
 	}
 
 	/// <summary>
-	/// Unless label_override is set, the label is copied from the destination on every call, even
-	/// when the link object already exists and creation is skipped.
+	/// Unless label_override is set or there is no destination, the label is copied from the
+	/// destination on every call, even when the link object already exists and creation is skipped.
 	/// </summary>
 	public override void create (GameObject parent = null) {
-		if (!label_override) {
+		if (!label_override && destination != null) {
 			label = destination.label;
 		}
 		// Returning early keeps a second call from building a duplicate button for the same link.

@@ -129,6 +129,11 @@ public class ElsatorMedia : ElsatorBase {
 		if (audio_object != null) {
 			GameObject.Destroy(audio_object);
 		}
+		foreach (AudioSource source in new AudioSource[] { spatial_fl_source, spatial_fr_source, spatial_br_source, spatial_bl_source }) {
+			if (source != null) {
+				GameObject.Destroy(source.gameObject);
+			}
+		}
 
 		if (enable_next && next_link != null) {
 			next_link.destroy();
@@ -473,10 +478,11 @@ public class ElsatorMedia : ElsatorBase {
 	}
 
 	public static void clear() {
-		// The cinema is cleared before the active media is destroyed; this runs only when there is
-		// an active media.
+		// The session is logged as ended and the cinema cleared before the active media is
+		// destroyed; this runs only when there is an active media.
 		if (active_media != null) {
 			if (elsator_cinema.active != null) {
+				elsator_cinema.active.log_end();
 				elsator_cinema.active.clear();
 				elsator_cinema.active = null;
 			}

@@ -51,15 +51,14 @@ public class FocusStateDecrease : FocusState{
 }
 
 /// <summary>
-/// Idle moves to Decrease when focus becomes active, which fires the defocus callback before the
-/// next frame reaches Increase.
+/// Idle moves to Increase when focus becomes active, which fires the focus callback.
 /// </summary>
 public class FocusStateIdle : FocusState{
 	public FocusStateIdle(){
 	}
 	public override FocusState execute(FocusData focus){
 		if (focus.is_active ()) {
-			return new FocusStateDecrease(focus);
+			return new FocusStateIncrease(focus);
 		}
 		return base.execute (focus);
 	}

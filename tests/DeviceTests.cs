@@ -70,6 +70,12 @@ public class DeviceTests
 			run.cmd ("wait 0.5", "accel 0 0 0");
 			Assert.InRange (Vector3.Angle (forward, t.rotation * Vector3.forward), 0, 1);
 			Assert.InRange (Vector3.Angle (t.rotation * Vector3.up, Vector3.up), 0, 6);
+
+			// stopped, it holds still while the head turns
+			t.GetComponent<CardboardEKFTracker> ().stop_tracking ();
+			Quaternion stopped = t.rotation;
+			run.cmd ("gyro 0 0.5 0", "wait 0.3");
+			Assert.Equal (stopped, t.rotation);
 		}
 	}
 }

@@ -65,6 +65,8 @@ public class DownloadTests
 	public void the_streaming_link_asks_again_after_no_then_downloads_and_opens_its_media_from_the_cache ()
 	{
 		using (Run run = tour ()) {
+			// shown from the timeline's start, the link still hides while its dialog is open
+			DataManager.get_instance ().links.First (l => l.label == "Stream").use_show_start = true;
 			// No gives back a link that can be gazed at again, and a dialog whose No works again
 			for (int i = 0; i < 2; i++) {
 				run.cmd ("look 37.5 35", "wait 0.4");

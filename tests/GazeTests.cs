@@ -29,6 +29,8 @@ public class GazeTests
 
 	static string media () => ElsatorMedia.active_media._id;
 
+	static ElsatorInput input (string id) => DataManager.get_instance ().inputs.First (i => i._id == id);
+
 	static ElsatorHotspot board () => DataManager.get_instance ().hotspots.First (h => h._id == "hotspot_board");
 
 	static T shared<T> (string name) where T : Component => GameObject.Find ("shared_hotspot").transform.Find (name).GetComponent<T> ();
@@ -36,12 +38,29 @@ public class GazeTests
 	[Fact]
 	public void a_link_gazed_at_goes_to_its_destination ()
 	{
-		using (Run run = tour ()) {
-			run.cmd ("look 25 50", "wait 1", "frames 12");
-			Assert.Equal ("media_hall", media ());
-			Assert.Equal ("cinema_1", Application.loadedLevelName);
-			Assert.NotNull (shown ("Lobby"));
+		// the fill of "0.5" s reads the same where a comma marks decimals
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo ("de-DE");
+		try {
+			using (Run run = tour ()) {
+				run.cmd ("look 25 50", "wait 1", "frames 12");
+				Assert.Equal ("media_hall", media ());
+				Assert.Equal ("cinema_1", Application.loadedLevelName);
+				Assert.NotNull (shown ("Lobby"));
+			}
+		} finally {
+			System.Globalization.CultureInfo.CurrentCulture = culture;
 		}
+	}
+
+	[Fact]
+	public void a_gaze_on_an_idle_button_starts_filling_and_fires_only_the_focus_action ()
+	{
+		int focused = 0, defocused = 0;
+		FocusData focus = new FocusData (null, on_focus_action: f => focused++, on_defocus_action: f => defocused++);
+		focus.set_active (true);
+		Assert.IsType<FocusStateIncrease> (new FocusStateIdle ().execute (focus));
+		Assert.Equal ((1, 0), (focused, defocused));
 	}
 
 	[Fact]
@@ -103,16 +122,27 @@ public class GazeTests
 		// input_left starts on its target (input_default 1); each press steps and wraps
 		using (Run run = tour (d => d.inputs.First (i => i._id == "input_left").input_default = 1)) {
 			run.cmd ("look 25 50", "wait 1", "frames 12");
-			Assert.NotNull (shown ("1-1-1/2 True"));
+			Assert.Equal (1, input ("input_left").input_value);
 			run.cmd ("look 37.5 60", "wait 0.75");
-			Assert.NotNull (shown ("1-1-0/2 False"));
+			Assert.Equal (0, input ("input_left").input_value);
 			run.cmd ("look 62.5 60", "wait 0.75");
-			Assert.NotNull (shown ("0-1-1/2 True"));
+			Assert.Equal (1, input ("input_right").input_value);
 			Assert.Equal ("media_hall", media ());
-			// the icon keeps icon_size 50 of 80 however often it is pressed
-			Assert.Equal (new Vector2 (40, 40), shown ("1-1-0/2 False").transform.parent.Find ("Icon").GetComponent<RawImage> ().rectTransform.sizeDelta);
+			// each shows its label, and the icon keeps icon_size 50 of 80 however often it is pressed
+			Assert.NotNull (shown ("Right"));
+			Assert.Equal (new Vector2 (40, 40), shown ("Left").transform.parent.Find ("Icon").GetComponent<RawImage> ().rectTransform.sizeDelta);
 			run.cmd ("look 37.5 60", "wait 0.75");
 			Assert.Equal ("media_show", media ());
+		}
+	}
+
+	[Fact]
+	public void an_input_without_a_destination_shows_an_empty_overlay ()
+	{
+		using (Run run = tour (d => input ("input_left").destination = null)) {
+			run.cmd ("look 25 50", "wait 1", "frames 12", "look 37.5 60", "wait 0.2");
+			Assert.Equal (string.Empty, Core.get_instance ().overlay_text);
+			Assert.True (Core.get_instance ().overlay_visibility > 0);
 		}
 	}
 
@@ -129,6 +159,8 @@ public class GazeTests
 	public void the_timeline_shows_at_show_start_and_presses_once_from_play_start_to_play_end ()
 	{
 		using (Run run = tour (d => {
+			// stereo: each marker has a copy for each eye
+			d.medias.First (m => m._id == "media_lobby").panoramic = "360_3d";
 			ElsatorLink link = d.links.First (l => l._id == "link_lobby_to_hall");
 			link.use_show_start = true;
 			link.show_start = 1;
@@ -143,11 +175,11 @@ public class GazeTests
 			board ().play_end = 3;
 		})) {
 			Assert.Null (shown ("Hall"));
-			Assert.Null (shown ("0-1-0/2 False"));
+			Assert.Null (shown ("Left"));
 			Assert.False (board ().opened.activeSelf);
 			run.cmd ("wait 2");
 			Assert.NotNull (shown ("Hall"));
-			Assert.NotNull (shown ("0-1-0/2 False"));
+			Assert.NotNull (shown ("Left"));
 			Assert.True (board ().opened.activeSelf);
 			run.cmd ("wait 2");
 			Assert.False (board ().opened.activeSelf);

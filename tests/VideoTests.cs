@@ -60,6 +60,18 @@ public class VideoTests
 	}
 
 	[Fact]
+	public void a_config_txt_with_windows_line_ends_points_local_videos_at_its_folder ()
+	{
+		using (Run run = new Run ("elsator_home")) {
+			Directory.CreateDirectory (Path.Combine (run.data, "external", "viewer"));
+			File.WriteAllText (Path.Combine (run.data, "external", "viewer", "config.txt"), "/media/videos\r\n");
+			DataManager.get_instance ().medias.First (m => m._id == "media_show").navigate ();
+			run.cmd ("frames 2");
+			Assert.Equal ("file:///media/videos/3a4820ec0301c6ef.mp4", player ().m_VideoPath);
+		}
+	}
+
+	[Fact]
 	public void a_video_that_does_not_open_leaves_the_spatial_decoder_silent ()
 	{
 		using (Run run = show (hash: "missing")) {
@@ -98,6 +110,17 @@ public class VideoTests
 			Assert.Equal ("cinema_1", Application.loadedLevelName);
 			Assert.Null (player ());
 			Assert.Equal ("f28d249b1474f722", GameObject.Find ("roll_object").GetComponentInChildren<Renderer> ().sharedMaterial.mainTexture.name);
+		}
+	}
+
+	[Fact]
+	public void the_next_media_in_a_kept_cinema_leaves_none_of_the_four_channels ()
+	{
+		using (Run run = show ()) {
+			ElsatorBranding.get (101).enable = false;
+			run.cmd ("frames 1", "video-end", "frames 2");
+			Assert.Equal ("media_lobby", ElsatorMedia.active_media._id);
+			Assert.Null (GameObject.Find ("spatial_fl_object"));
 		}
 	}
 
