@@ -338,7 +338,7 @@ public class ElsatorBase3d : ElsatorBase
             go.transform.SetParent (parent != null ? parent.transform : null);
             go.transform.localPosition = position;
   	  	} else if (parent_hotspot.opened != null) {
-            go.transform.SetParent (parent.transform);
+            go.transform.SetParent (parent != null ? parent.transform : null);
             go.transform.localPosition = position;
 
             go.transform.SetParent (parent_hotspot.opened.transform);
