@@ -95,24 +95,24 @@ public class DataManager {
     /// </summary>
     public void init_customizes() {
         Debug.Log("init_customizes");
-        _medias = (List<ElsatorMediaReader>)simple_json.JsonFill.create_from_resource<List<ElsatorMediaReader>>("Levels/Medias");
-        _hotspots = (List<ElsatorHotspotReader>)simple_json.JsonFill.create_from_resource<List<ElsatorHotspotReader>>("Levels/Hotspots");
-        _links = (List<ElsatorLinkReader>)simple_json.JsonFill.create_from_resource<List<ElsatorLinkReader>>("Levels/Links");
-        _actions = (List<ElsatorActionReader>)simple_json.JsonFill.create_from_resource<List<ElsatorActionReader>>("Levels/Actions");
-        _inputs = (List<ElsatorInputReader>)simple_json.JsonFill.create_from_resource<List<ElsatorInputReader>>("Levels/Inputs");
-        _brandings = (List<ElsatorBrandingReader>)simple_json.JsonFill.create_from_resource<List<ElsatorBrandingReader>>("Levels/Brandings");
-        _folders = (List<ElsatorFolderReader>)simple_json.JsonFill.create_from_resource<List<ElsatorFolderReader>>("Levels/Folders");
-        _effects = (List<ElsatorEffectReader>)simple_json.JsonFill.create_from_resource<List<ElsatorEffectReader>>("Levels/Effects");
-        medias = (List<ElsatorMedia>)simple_json.JsonFill.create_from_resource<List<ElsatorMedia>>("Levels/Medias");
-        hotspots = (List<ElsatorHotspot>)simple_json.JsonFill.create_from_resource<List<ElsatorHotspot>>("Levels/Hotspots");
-        links = (List<ElsatorLink>)simple_json.JsonFill.create_from_resource<List<ElsatorLink>>("Levels/Links");
-        actions = (List<ElsatorAction>)simple_json.JsonFill.create_from_resource<List<ElsatorAction>>("Levels/Actions");
-        inputs = (List<ElsatorInput>)simple_json.JsonFill.create_from_resource<List<ElsatorInput>>("Levels/Inputs");
-        brandings = (List<ElsatorBranding>)simple_json.JsonFill.create_from_resource<List<ElsatorBranding>>("Levels/Brandings");
-        folders = (List<ElsatorFolder>)simple_json.JsonFill.create_from_resource<List<ElsatorFolder>>("Levels/Folders");
-        effects = (List<ElsatorEffect>)simple_json.JsonFill.create_from_resource<List<ElsatorEffect>>("Levels/Effects");
+        _medias = simple_json.JsonFill.create_from_resource<List<ElsatorMediaReader>>("Levels/Medias");
+        _hotspots = simple_json.JsonFill.create_from_resource<List<ElsatorHotspotReader>>("Levels/Hotspots");
+        _links = simple_json.JsonFill.create_from_resource<List<ElsatorLinkReader>>("Levels/Links");
+        _actions = simple_json.JsonFill.create_from_resource<List<ElsatorActionReader>>("Levels/Actions");
+        _inputs = simple_json.JsonFill.create_from_resource<List<ElsatorInputReader>>("Levels/Inputs");
+        _brandings = simple_json.JsonFill.create_from_resource<List<ElsatorBrandingReader>>("Levels/Brandings");
+        _folders = simple_json.JsonFill.create_from_resource<List<ElsatorFolderReader>>("Levels/Folders");
+        _effects = simple_json.JsonFill.create_from_resource<List<ElsatorEffectReader>>("Levels/Effects");
+        medias = simple_json.JsonFill.create_from_resource<List<ElsatorMedia>>("Levels/Medias");
+        hotspots = simple_json.JsonFill.create_from_resource<List<ElsatorHotspot>>("Levels/Hotspots");
+        links = simple_json.JsonFill.create_from_resource<List<ElsatorLink>>("Levels/Links");
+        actions = simple_json.JsonFill.create_from_resource<List<ElsatorAction>>("Levels/Actions");
+        inputs = simple_json.JsonFill.create_from_resource<List<ElsatorInput>>("Levels/Inputs");
+        brandings = simple_json.JsonFill.create_from_resource<List<ElsatorBranding>>("Levels/Brandings");
+        folders = simple_json.JsonFill.create_from_resource<List<ElsatorFolder>>("Levels/Folders");
+        effects = simple_json.JsonFill.create_from_resource<List<ElsatorEffect>>("Levels/Effects");
         // Files have no reader list, so they are never passed through a fill step.
-        files = (List<ElsatorFile>)simple_json.JsonFill.create_from_resource<List<ElsatorFile>>("Levels/Files");
+        files = simple_json.JsonFill.create_from_resource<List<ElsatorFile>>("Levels/Files");
 
         post_initialize();
     }
@@ -127,8 +127,8 @@ public class DataManager {
         Debug.Log ("init_customizes_with_bundle ");
         // The bundle string is parsed twice so the reader and model lists are distinct objects
         // with matching _id values.
-        ElsatorBundle bundle = (ElsatorBundle)simple_json.JsonFill.create<ElsatorBundle>(json_string);
-        ElsatorBundleReader bundle_reader = (ElsatorBundleReader)simple_json.JsonFill.create<ElsatorBundleReader>(json_string);
+        ElsatorBundle bundle = simple_json.JsonFill.create<ElsatorBundle>(json_string);
+        ElsatorBundleReader bundle_reader = simple_json.JsonFill.create<ElsatorBundleReader>(json_string);
 
 
 

@@ -196,7 +196,7 @@ public class ElsatorFile {
   public void init_tb_audio_engine_object() {
     if (tb_audio_engine_object == null) {
       GameObject bridge = Resources.Load ("Prefabs/TBAudioEngine") as GameObject;
-      tb_audio_engine_object = (GameObject)GameObject.Instantiate (bridge);
+      tb_audio_engine_object = GameObject.Instantiate (bridge);
       UnityEngine.Object.DontDestroyOnLoad (tb_audio_engine_object);
     }
   }

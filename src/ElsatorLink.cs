@@ -74,7 +74,7 @@ public class ElsatorLink : ElsatorBase3d {
 		holder.label_shadow.text = label;
 
 		// Example: label_size 20 gives 20 * 1.25 / 0.8 = 31.25, cast down to 31.
-		int fsize = (int)((((float)label_size) * 1.25f) / 0.8f);
+		int fsize = (int)((label_size * 1.25f) / 0.8f);
 		holder.label.fontSize = fsize;
 		holder.label_shadow.fontSize = fsize;
 

@@ -38,7 +38,7 @@ public class ElsatorSceneLevel {
 			Debug.Log ("ElsatorSceneLevel: no prefab " + prefab);
 			return;
 		}
-		level_object = (GameObject)GameObject.Instantiate (origin);
+		level_object = GameObject.Instantiate (origin);
 		level_object.transform.SetParent (root.transform, false);
 		Debug.Log ("ElsatorSceneLevel: applied " + scene_level_id + " " + prefab);
 	}

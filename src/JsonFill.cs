@@ -49,7 +49,7 @@ public class JsonFill {
 		}
 		if (type.IsPrimitive) {
 			object raw = element.ValueKind == JsonValueKind.String ? element.GetString ()
-				: element.ValueKind == JsonValueKind.Number ? (object)element.GetDouble () : element.GetBoolean ();
+				: element.ValueKind == JsonValueKind.Number ? element.GetDouble () : element.GetBoolean ();
 			return Convert.ChangeType (raw, type, CultureInfo.InvariantCulture);
 		}
 		if (type.IsGenericType && type.GetGenericTypeDefinition () == typeof (List<>)) {

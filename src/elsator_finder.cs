@@ -117,7 +117,7 @@ public class elsator_finder:elsator_base
 		// Height grows before placement, so the first row sits at -80, the second at -160; after
 		// three rows height is 240.
 		height += offset;
-		var on_file_object = GameObject.Instantiate (on_file_object_original) as GameObject;
+		var on_file_object = GameObject.Instantiate (on_file_object_original);
 		on_file_object.name = "on_file_object";
 		on_file_object.transform.SetParent (contents_parent.transform);
 		on_file_object.transform.localPosition = new Vector3 (0, -height, 0);

@@ -26,7 +26,7 @@ public class elsator_splash_movie : elsator_base
 				// Fits a 16:9 screen: on a narrower display, such as 4:3, scale x is 16/9 divided
 				// by (16/9)/(4/3), giving 4/3 × 1, with y shrunk to 0.75.
 				float aspect = 16.0f / 9.0f;
-				float screenAspect = (float)Screen.width / (float)Screen.height;
+				float screenAspect = (float)Screen.width / Screen.height;
 				if (aspect > screenAspect) {
 					screen.transform.localScale = new Vector3 (aspect, 1, 1);
 					screen.transform.localScale /= (aspect / screenAspect);

@@ -255,7 +255,7 @@ public static class Resources {
 			float[] n = raw.Trim('(', ')').Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries)
 				.Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
 			return type == typeof(Vector2) ? new Vector2(n[0], n[1])
-				: type == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : (object)new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1);
+				: type == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1);
 		}
 		return Convert.ChangeType(raw, type, CultureInfo.InvariantCulture);
 	}
