@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The host's part: loads scenes, runs frames and turns typed commands into the input a headset
-/// user gives (DESIGN.md, "The host's part"). Program and the tests drive it the same way.
+/// user gives. Program and the tests drive it the same way.
 /// </summary>
 public class Host
 {

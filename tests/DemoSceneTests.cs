@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The demo and test scenes (issue 12), each made with `add` in the empty scene, on tiny videos made by ffmpeg.</summary>
+/// <summary>The demo and test scenes, each made with `add` in the empty scene, on tiny videos made by ffmpeg.</summary>
 public class DemoSceneTests
 {
 	static readonly string[] preloads = { "Helicopter.mp4", "MerlinIntro.mp4", "Home.mp4" };

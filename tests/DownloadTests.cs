@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 7: the streaming link of the lobby (media_stream, files on the server stand-in) through the
+/// The streaming link of the lobby (media_stream, files on the server stand-in) through the
 /// StickDialog and StickDownload prompts, the cache behind them, and the merged requests.
 /// </summary>
 public class DownloadTests
