@@ -92,8 +92,7 @@ public class ElsatorBranding : ElsatorBase
 
     public static ElsatorBranding get (int branding_level_id)
     {
-        ElsatorBranding branding = DataManager.get_instance ().brandings.FirstOrDefault (b => b.branding_level_id == branding_level_id);
-        return branding;
+        return DataManager.get_instance ().brandings.FirstOrDefault (b => b.branding_level_id == branding_level_id);
     }
 
     /// <summary>

@@ -429,7 +429,7 @@ public class ElsatorMedia : ElsatorBase {
 		// head give an angle of 0.
 		float root_rotation = cinema.root_object.transform.rotation.eulerAngles.y - 90 + add;
 		float head_rotation = cinema.cardboard_head.transform.rotation.eulerAngles.y;
-		float target_rotation = Mathf.PI / 180 * (root_rotation - head_rotation);
+		float target_rotation = Mathf.Deg2Rad * (root_rotation - head_rotation);
 
 		if (spatial_method == "blend") {
 			// Example: at angle 0, front-left is 1, back-right is -1 and the other two are 0;
