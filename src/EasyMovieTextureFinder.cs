@@ -3,12 +3,12 @@ using UnityEngine;
 using System.IO;
 
 public class EasyMovieTextureFinder : MonoBehaviour {
-	private file_finder f;
+	private file_finder finder;
 
 	GameObject screen_object;
 
 	void Start () {
-		f = new file_finder(string.Empty);
+		finder = new file_finder(string.Empty);
 	}
 
 	void OnGUI() {
@@ -17,17 +17,17 @@ public class EasyMovieTextureFinder : MonoBehaviour {
 		}
 
 		if (GUILayout.Button("..", GUILayout.Height(50))) {
-			f.up();
+			finder.up();
 		}
 
-		foreach(var sub_directory in f.directories)
+		foreach(var sub_directory in finder.directories)
 		{
 			if (GUILayout.Button( System.IO.Path.GetFileName(sub_directory), GUILayout.Height(50))) {
-				f.find(sub_directory, true);
+				finder.find(sub_directory, true);
 			}
 			
 		}
-		foreach(var file in f.files)
+		foreach(var file in finder.files)
 		{
 			if (GUILayout.Button( System.IO.Path.GetFileName(file), GUILayout.Height(50))) {
 				play("file://"+file );

@@ -108,36 +108,36 @@ public class EasyMovieTextureManager {
     public void play(string path, bool loop = false, bool replay = true) {
         if (loaded_movies.ContainsKey(path)) {
             loaded_movies[path].SetActive(true);
-            MediaPlayerCtrl medi_player_ctrl = loaded_movies[path].GetComponent<MediaPlayerCtrl>();
-			medi_player_ctrl.m_bLoop = loop;
+            MediaPlayerCtrl media_player_ctrl = loaded_movies[path].GetComponent<MediaPlayerCtrl>();
+			media_player_ctrl.m_bLoop = loop;
             if (replay) {
-                medi_player_ctrl.SeekTo(0);
+                media_player_ctrl.SeekTo(0);
             }
-            medi_player_ctrl.Play();
+            media_player_ctrl.Play();
         }
     }
 
     public void stop(string path) {
         if (loaded_movies.ContainsKey(path)) {
-            MediaPlayerCtrl medi_player_ctrl = loaded_movies[path].GetComponent<MediaPlayerCtrl>();
+            MediaPlayerCtrl media_player_ctrl = loaded_movies[path].GetComponent<MediaPlayerCtrl>();
             // Rewind, play, then stop. The same order is used for all players in stop().
-            medi_player_ctrl.SeekTo(0);
-            medi_player_ctrl.Play();
-            medi_player_ctrl.Stop();
+            media_player_ctrl.SeekTo(0);
+            media_player_ctrl.Play();
+            media_player_ctrl.Stop();
             loaded_movies[path].SetActive(false);
         }
     }
     public void stop() {
-        foreach (MediaPlayerCtrl medi_player_ctrl in loaded_movie_players.Values) {
-            medi_player_ctrl.SeekTo(0);
-            medi_player_ctrl.Play();
-            medi_player_ctrl.Stop();
+        foreach (MediaPlayerCtrl media_player_ctrl in loaded_movie_players.Values) {
+            media_player_ctrl.SeekTo(0);
+            media_player_ctrl.Play();
+            media_player_ctrl.Stop();
         }
     }
     public bool is_end(string path) {
         if (loaded_movies.ContainsKey(path)) {
-            MediaPlayerCtrl medi_player_ctrl = loaded_movies[path].GetComponent<MediaPlayerCtrl>();
-            if (medi_player_ctrl.m_CurrentState == MediaPlayerCtrl.MEDIAPLAYER_STATE.END) {
+            MediaPlayerCtrl media_player_ctrl = loaded_movies[path].GetComponent<MediaPlayerCtrl>();
+            if (media_player_ctrl.m_CurrentState == MediaPlayerCtrl.MEDIAPLAYER_STATE.END) {
                 return true;
             }
         }
@@ -145,8 +145,8 @@ public class EasyMovieTextureManager {
     }
     public void on_gui() {
         foreach (KeyValuePair<string, GameObject> item in loaded_movies) {
-            MediaPlayerCtrl medi_player_ctrl = item.Value.GetComponent<MediaPlayerCtrl>();
-            GUILayout.Box(item.Key + " : " + item.Value.activeInHierarchy.ToString() + " -> " + medi_player_ctrl.m_CurrentState.ToString() + " ");
+            MediaPlayerCtrl media_player_ctrl = item.Value.GetComponent<MediaPlayerCtrl>();
+            GUILayout.Box(item.Key + " : " + item.Value.activeInHierarchy.ToString() + " -> " + media_player_ctrl.m_CurrentState.ToString() + " ");
         }
     }
     /// <summary>

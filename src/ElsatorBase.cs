@@ -79,10 +79,10 @@ public class ElsatorBase{
     /// </summary>
     public virtual void track_google_analytics()
     {
-        string label = ElsatorBranding.get_text(83, false);
-        if (label != string.Empty && page != string.Empty)
+        string tracking_id = ElsatorBranding.get_text(83, false);
+        if (tracking_id != string.Empty && page != string.Empty)
         {
-            GoogleAnalytics.get_instance().LogScreen(page, label, string.Empty, string.Empty, string.Empty);
+            GoogleAnalytics.get_instance().LogScreen(page, tracking_id, string.Empty, string.Empty, string.Empty);
         }
         track_internal_google_analytics();
         

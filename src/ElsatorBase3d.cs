@@ -207,8 +207,8 @@ public class ElsatorBase3d : ElsatorBase
     protected virtual void on_focus (GameObject target, FocusData focus)
     {
         // size is a percentage, so 80 with a gain of 1.25 scales to 1.0.
-        float size = this.on_focus_size_gain * (this.size / 100);
-        target.transform.localScale = new Vector3 (size, size, size);
+        float scale = this.on_focus_size_gain * (this.size / 100);
+        target.transform.localScale = new Vector3 (scale, scale, scale);
 
         if (on_focus_image != null) {
             update_icon_object (target, on_focus_image);

@@ -38,7 +38,7 @@ public class ElsatorLink : ElsatorBase3d {
 	}
 
 	public override GameObject create_link (Vector3 position, GameObject parent) {
-		GameObject gameObject = FocusButtonUtil.create_focus_button (
+		GameObject link_new = FocusButtonUtil.create_focus_button (
 			position,
 			new Action<GameObject> (delegate(GameObject target) {
 				// The pressed target is kept so on_next can destroy it before navigating.
@@ -69,7 +69,7 @@ public class ElsatorLink : ElsatorBase3d {
 			false
 		);
 
-		HotspotHolder holder = gameObject.GetComponent<HotspotHolder> ();
+		HotspotHolder holder = link_new.GetComponent<HotspotHolder> ();
 		holder.label.text = label;
 		holder.label_shadow.text = label;
 
@@ -78,15 +78,15 @@ public class ElsatorLink : ElsatorBase3d {
 		holder.label.fontSize = fsize;
 		holder.label_shadow.fontSize = fsize;
 
-		icon_update (gameObject);
-		apply_parent (parent, gameObject, position);
+		icon_update (link_new);
+		apply_parent (parent, link_new, position);
 
-		Button button = gameObject.GetComponentInChildren<Button>();
+		Button button = link_new.GetComponentInChildren<Button>();
 		// The Button child is tied back to this link, so code that holds only the button can reach
 		// the link.
 		button.gameObject.SetInstance<ElsatorLink>(this);
 
-		return gameObject;
+		return link_new;
 	}
 
 	private void apply_focus (GameObject button) {

@@ -57,8 +57,8 @@ public class FocusData {
 		var hits=Physics.RaycastAll(ray);
 
 		bool hit=false;
-		foreach(var hitt in hits){
-			if(hitt.collider==collider)
+		foreach(var ray_hit in hits){
+			if(ray_hit.collider==collider)
 			{
 				hit=true;
 				break;
@@ -72,11 +72,11 @@ public class FocusData {
 	/// every frame.
 	/// </summary>
 	public void update_active(){
-		var a=is_active();
+		var was_active=is_active();
 
-		if(this.hitted && !a)
+		if(this.hitted && !was_active)
 			set_active(true);
-		else if(!this.hitted && a)
+		else if(!this.hitted && was_active)
 			set_active(false);
 
 	}

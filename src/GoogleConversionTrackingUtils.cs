@@ -14,10 +14,10 @@ public class GoogleConversionTrackingUtils
 
     //  Report with conversion id.
     # region Report with conversion id.
-    public static void report_with_conversion_id(string id1, string id2, string value, bool last = false) {
-        // The arguments go to reportWithConversionId in the order given: id1, id2, value, last.
+    public static void report_with_conversion_id(string conversion_id, string label, string value, bool repeatable = false) {
+        // The arguments go to reportWithConversionId in the order given: conversion_id, label, value, repeatable.
         AndroidJavaObject applicationContext = currentActivity.Call<AndroidJavaObject>("getApplicationContext");
-        AdWordsConversionReporter.CallStatic("reportWithConversionId", applicationContext, id1, id2, value, last );
+        AdWordsConversionReporter.CallStatic("reportWithConversionId", applicationContext, conversion_id, label, value, repeatable );
     }
     #endregion
 

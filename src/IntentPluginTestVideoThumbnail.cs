@@ -5,16 +5,16 @@ using UnityEngine;
 
 public class IntentPluginTestVideoThumbnail : MonoBehaviour
 {
-    private file_finder f;
+    private file_finder finder;
 
     private void Start()
     {
-        f = new file_finder("*.mp4");
+        finder = new file_finder("*.mp4");
     }
 
     void OnGUI()
     {
-        foreach (string file in f.files)
+        foreach (string file in finder.files)
         {
             if (GUILayout.Button(Path.GetFileName(file), GUILayout.Height(50)))
             {
@@ -28,20 +28,20 @@ public class IntentPluginTestVideoThumbnail : MonoBehaviour
                         go.GetComponent<Renderer>().material.mainTexture = texture;
 
                         // Upload key has the form safe-date/device-id/thumbnail-name.
-                        string fileName = Path.Combine(
+                        string key = Path.Combine(
                             Path.Combine(DateUtils.to_safe_date_string(DateTime.UtcNow), SystemInfo.deviceUniqueIdentifier), Path.GetFileName(save_path));
 
-                        AWSUtils.get_instance().upload(save_path, fileName);
+                        AWSUtils.get_instance().upload(save_path, key);
                     });
             }
         }
 
-        foreach(string dir in f.directories)
+        foreach(string dir in finder.directories)
         {
             if (GUILayout.Button(Path.GetFileName(dir), GUILayout.Height(50)))
             {
                 // Clicking a directory calls find on it with false.
-                f.find(dir, false);
+                finder.find(dir, false);
             }
         }
     }

@@ -25,7 +25,7 @@ public class VideoThumbnailRawImage : MonoBehaviour
         save_path = get_save_path(video_path);
 
         IntentPlugin.get_instance().create_and_save_thumbnail(video_path, save_path, false, true, target,
-            (go, www) => { apply(go, www); });
+            (go, texture) => { apply(go, texture); });
     }
 
     /// <summary>
